@@ -1,0 +1,11 @@
+using SelroLia;
+using SelroLia.Test;
+
+namespace Obrorex.Tests
+{
+ [TestFixture()]
+ public class ConnectTests
+ {
+
+ }
+}

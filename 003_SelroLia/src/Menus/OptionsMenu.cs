@@ -1,0 +1,17 @@
+using System.Data;
+using SelroLia;
+using SelroLia.Menus;
+using SelroLia.Logging;
+using SelroLia.Config;
+
+
+namespace SelroLia.Menus
+{
+	public class OptionsMenu : BaseMenu
+	{	
+		public override DataSet getMenuXML()
+		{
+			return Services.getInstance().getXMLDataSet("Menus", "optionsMenu.xml");
+		}
+	}
+}

@@ -1,0 +1,7 @@
+namespace SelroLia.Forms
+{
+	public interface ICancelable
+  {
+    void cancel();
+	}
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace SelroLia.License
+{
+  public interface ILicenseData
+  {
+    Object getProperty(String name);
+  }
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace SelroLia.Plugins
+{
+  public interface IAgentOutlookPlugin
+  {
+    String getName();
+    String getDescription();
+  }
+}

@@ -1,0 +1,10 @@
+using System.Collections;
+
+namespace SelroLia.Search.Results
+{
+  public interface IResults
+  {
+    ArrayList getResultColumns();
+    ArrayList getHeaders();
+  }
+}

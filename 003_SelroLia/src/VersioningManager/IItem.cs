@@ -1,0 +1,7 @@
+namespace SelroLia
+{
+  public interface IItem
+  {
+    string getProperty(string propName);
+  }
+}
