@@ -6,10 +6,8 @@ using System.Text;
 using Microsoft.Win32;
 using SelroLia;
 using SelroLia.Exceptions;
-using SelroLia.Log;
 using SelroLia.Range;
 using SelroLia.Util;
-using SelroLia.Validator;
 using Outlook = Microsoft.Office.Interop.Outlook;
 using _Redemption = Redemption;
 
@@ -210,7 +208,7 @@ namespace SelroLia.Contacts
 					}
 
 				}	//If there are any Contacts
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(workItems);		
+				ComObjects.release(workItems);		
 			}
 			catch
 			{}
@@ -221,8 +219,8 @@ namespace SelroLia.Contacts
 
 				html.Append("</tbody></table></div>");
             
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(contactsFolder);		
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(items);		
+				ComObjects.release(contactsFolder);		
+				ComObjects.release(items);		
 			}
 			saveFilterSortParams("buyerFilter","buyerSort",sortCol, asc, filterType, filter);
 			return html.ToString();
@@ -495,7 +493,7 @@ namespace SelroLia.Contacts
 						}
 					}
 				
-					System.Runtime.InteropServices.Marshal.ReleaseComObject(workItems);		
+					ComObjects.release(workItems);		
 				}
 			}
 			catch (Exception e)
@@ -508,8 +506,8 @@ namespace SelroLia.Contacts
 					html.Append(getNoContactsMessage("Seller Group"));				
 
 				html.Append("</tbody></table></div>");
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(contactsFolder);		
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(items);
+				ComObjects.release(contactsFolder);		
+				ComObjects.release(items);
 			}
 
 			saveFilterSortParams("sellerFilter","sellerSort",sortCol, asc, filterType, filter);
@@ -668,7 +666,7 @@ namespace SelroLia.Contacts
 					}
 				}	//If there are any Contacts
 
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(workItems);		
+				ComObjects.release(workItems);		
 			}
 			catch
 			{}
@@ -678,8 +676,8 @@ namespace SelroLia.Contacts
 					html.Append(getNoContactsMessage("Renter Group"));
 
 				html.Append("</tbody></table></div>");
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(contactsFolder);		
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(items);
+				ComObjects.release(contactsFolder);		
+				ComObjects.release(items);
 			}
 			saveFilterSortParams("renterFilter","renterSort",sortCol, asc, filterType, filter);
 			return html.ToString();
@@ -950,7 +948,7 @@ namespace SelroLia.Contacts
 							html.Append(getMoreRowsHtml("Lessor Group","down",rangeItem.getMore(),rangeItem.getTotal()));
 						}
 					}
-					System.Runtime.InteropServices.Marshal.ReleaseComObject(workItems);		
+					ComObjects.release(workItems);		
 
 				}
 			}
@@ -964,8 +962,8 @@ namespace SelroLia.Contacts
 					html.Append(getNoContactsMessage("Lessor Group"));
 
 				html.Append("</tbody></table></div>");
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(contactsFolder);		
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(items);
+				ComObjects.release(contactsFolder);		
+				ComObjects.release(items);
 			}
 			saveFilterSortParams("lessorFilter","lessorSort",sortCol, asc, filterType, filter);
 			return html.ToString();
@@ -1114,7 +1112,7 @@ namespace SelroLia.Contacts
 						}
 					}
 				}	//If there are any Contacts
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(workItems);		
+				ComObjects.release(workItems);		
 
 			}
 			catch
@@ -1125,8 +1123,8 @@ namespace SelroLia.Contacts
 					html.Append(getNoContactsMessage("Agent Group"));
 
 				html.Append("</tbody></table></div>");
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(contactsFolder);		
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(items);		
+				ComObjects.release(contactsFolder);		
+				ComObjects.release(items);		
 			}
 			saveFilterSortParams("agentFilter","agentSort",sortCol, asc, filterType, filter);
 			return html.ToString();
@@ -1275,7 +1273,7 @@ namespace SelroLia.Contacts
 						}
 					}
 				}	//If there are any Contacts
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(workItems);		
+				ComObjects.release(workItems);		
 
 			}
 			catch
@@ -1286,8 +1284,8 @@ namespace SelroLia.Contacts
 					html.Append(getNoContactsMessage("Other Group"));
 
 				html.Append("</tbody></table></div>");
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(contactsFolder);		
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(items);		
+				ComObjects.release(contactsFolder);		
+				ComObjects.release(items);		
 			}
 			saveFilterSortParams("otherFilter","otherSort",sortCol, asc, filterType, filter);
 			return html.ToString();
@@ -1406,8 +1404,8 @@ namespace SelroLia.Contacts
 					html.Append(getNoContactsMessage("Last Updated Group"));
 
 				html.Append("</tbody></table></div>");
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(contactsFolder);
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(items);	
+				ComObjects.release(contactsFolder);
+				ComObjects.release(items);	
 			}
 			return html.ToString();
 		}
@@ -1557,7 +1555,7 @@ namespace SelroLia.Contacts
 						}
 					}
 				}	//If there are any Contacts
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(workItems);		
+				ComObjects.release(workItems);		
 
 			}
 			catch
@@ -1568,8 +1566,8 @@ namespace SelroLia.Contacts
 					html.Append(getNoContactsMessage("Personal Group"));
 
 				html.Append("</tbody></table></div>");
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(contactsFolder);		
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(items);		
+				ComObjects.release(contactsFolder);		
+				ComObjects.release(items);		
 			}
 			saveFilterSortParams("personalFilter","personalSort",sortCol, asc, filterType, filter);
 			return html.ToString();
@@ -1721,7 +1719,7 @@ namespace SelroLia.Contacts
 						}
 					}
 				}	//If there are any Contacts
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(workItems);		
+				ComObjects.release(workItems);		
 
 			}
 			catch
@@ -1732,8 +1730,8 @@ namespace SelroLia.Contacts
 					html.Append(getNoContactsMessage("Custom Group"));
 
 				html.Append("</tbody></table></div>");
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(contactsFolder);		
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(items);		
+				ComObjects.release(contactsFolder);		
+				ComObjects.release(items);		
 			}
 			saveFilterSortParams("customFilter","customSort",sortCol, asc, filterType, filter);
 			return html.ToString();

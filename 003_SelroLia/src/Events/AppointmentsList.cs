@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 
 using Redemption;
-using Outlook;
+using Microsoft.Office.Interop.Outlook;
 
 using SelroLia.Logging;
 

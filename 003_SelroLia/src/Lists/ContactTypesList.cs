@@ -137,8 +137,8 @@ namespace SelroLia.Lists
 
                 // be sure to release com references
 
-                Marshal.ReleaseComObject (olItems);
-                Marshal.ReleaseComObject (folder);
+                ComObjects.release(olItems);
+                ComObjects.release(folder);
 
                 // set flag reminding that no updates are needed
 

@@ -2,7 +2,6 @@ using System.Data;
 using SelroLia;
 using SelroLia.Menus;
 using SelroLia.Logging;
-using SelroLia.Config;
 
 
 namespace SelroLia.Menus

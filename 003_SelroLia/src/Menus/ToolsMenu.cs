@@ -4,8 +4,6 @@ using System.Collections;
 using SelroLia;
 using SelroLia.Menus;
 using SelroLia.Logging;
-using SelroLia.Config;
-using SelroLia.Outlook;
 
 namespace SelroLia.Menus
 {

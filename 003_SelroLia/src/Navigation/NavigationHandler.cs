@@ -1,12 +1,10 @@
 using System;
 using System.Collections;
 
-using Outlook;
+using Outlook = Microsoft.Office.Interop.Outlook;
 
-using SelroLia.Config;
 using SelroLia.Exceptions;
 using SelroLia.Logging;
-using SelroLia.Outlook.Agenda;
 using SelroLia.Pages;
 using SelroLia.License;
 
@@ -53,7 +51,7 @@ namespace SelroLia.Navigation
 		/// <param name="outlook">handle to the Outlook API</param>
 		/// <param name="args">arguments : action, pageName, id, subId</param>
 		/// <returns>the next page</returns>
-		public String getNextPage(global::Outlook.Application outlook, Hashtable args)
+		public String getNextPage(Outlook.Application outlook, Hashtable args)
 		{
 			Services services = Services.getInstance();
 			License.License license = services.getLicense();
@@ -188,7 +186,7 @@ namespace SelroLia.Navigation
 					try
 					{
 						_pageHtml = nextPage.getPage(outlook, nextId, nextSubId);
-						log.log(LogConstants.LogCategories.NAVIGATION, LogConstants.LogPriorities.DEBUG, "Div: " + nextPage + " with id: " + 
+						log.log(LogConstants.LogCategories.General, LogConstants.LogPriorities.Debug, "Div: " + nextPage + " with id: " + 
 							 nextId + " SubId: " + nextSubId + " Generated: " + _pageHtml);
 					}
 					//MODIFY FOR LIC VALIDATION, set an area license exception

@@ -1,9 +1,8 @@
 using System;
 using System.Collections;
 
-using Outlook;
+using Outlook = Microsoft.Office.Interop.Outlook;
 
-using SelroLia.Config;
 using SelroLia.Exceptions;
 using SelroLia.Logging;
 using SelroLia.Pages;
@@ -41,7 +40,7 @@ namespace SelroLia.NextPages
 		/// <param name="action">the key used to lookup the next page</param>
 		/// <param name="outlook">needed to handle the outlook api calls</param>
 		/// <returns>Html of the page requested</returns>
-		public String getNextPage(String action, global::Outlook.Application outlook)
+		public String getNextPage(String action, Outlook.Application outlook)
 		{
 			String nextPageHtml = "";
 

@@ -8,6 +8,7 @@ using SelroLia.Lists;
 using SelroLia.FieldFormatters;
 using SelroLia.Exceptions;
 using SelroLia.Util;
+using Outlook = Microsoft.Office.Interop.Outlook;
 
 //============================================================================
 //== The property class provides all functionality for accessing and modifying

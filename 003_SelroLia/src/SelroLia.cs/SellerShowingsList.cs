@@ -3,8 +3,6 @@ using System.Data;
 
 using Outlook = Microsoft.Office.Interop.Outlook;
 
-using SelroLia.Session;
-using SelroLia.Phones;
 using SelroLia.Util;
 using SelroLia.Exceptions;
 using Redemption;

@@ -27,6 +27,7 @@ using SelroLia.Search;
 using SelroLia.Cache;
 using SelroLia.Search.Results;
 using SelroLia.CustomFields;
+using Outlook = Microsoft.Office.Interop.Outlook;
 
 namespace SelroLia 
 {
@@ -97,17 +98,17 @@ namespace SelroLia
         {                
           if (removeObrorexFolder && temp.Name.Equals("Obrorex"))
             _mapi.RemoveStore(temp);
-          Marshal.ReleaseComObject(temp);
+          ComObjects.release(temp);
         }
-        Marshal.ReleaseComObject(folders);
+        ComObjects.release(folders);
       }
 
       Outlook.MAPIFolder tmp = _mapi.GetDefaultFolder(Outlook.OlDefaultFolders.olFolderCalendar);
       _calendarFolder = new Folder(tmp.EntryID, tmp.StoreID);
-      Marshal.ReleaseComObject(tmp);
+      ComObjects.release(tmp);
       tmp = _mapi.GetDefaultFolder(Outlook.OlDefaultFolders.olFolderTasks);
       _taskFolder = new Folder(tmp.EntryID, tmp.StoreID);
-      Marshal.ReleaseComObject(tmp);
+      ComObjects.release(tmp);
     }
 
     private void findFolders()
@@ -123,7 +124,7 @@ namespace SelroLia
         {
           _obrorexFolderStoreId = folder.StoreID;
           _mainFolder = new Folder(folder.EntryID, folder.StoreID);
-          Marshal.ReleaseComObject(folders);
+          ComObjects.release(folders);
           folders = folder.Folders;
           Outlook.MAPIFolder subFolder;
           log.generalLog("Looking for Contacts folder...");
@@ -136,12 +137,12 @@ namespace SelroLia
               _contactsFolder = new Folder(subFolder.EntryID, subFolder.StoreID);
               _fullyInitialized = true;
             }
-            Marshal.ReleaseComObject(subFolder);
+            ComObjects.release(subFolder);
           }
         }
-        Marshal.ReleaseComObject(folder);
+        ComObjects.release(folder);
       }
-      Marshal.ReleaseComObject(folders);
+      ComObjects.release(folders);
     }
 
     public void gcHack()
@@ -193,9 +194,9 @@ namespace SelroLia
           {
             _contactsMailFolder = new Folder(tmpFolder.EntryID, _obrorexFolderStoreId);
           }
-          Marshal.ReleaseComObject(tmpFolder);
+          ComObjects.release(tmpFolder);
         }
-        Marshal.ReleaseComObject(folders);
+        ComObjects.release(folders);
       }
       return _contactsMailFolder.getFolder(_mapi);
     }
@@ -241,7 +242,7 @@ namespace SelroLia
       {
         if (parent.Name.Equals("Deleted Items"))
           appItem = null;
-        Marshal.ReleaseComObject(parent);
+        ComObjects.release(parent);
       }
       return appItem;
     }
@@ -254,7 +255,7 @@ namespace SelroLia
       {
         if (parent.Name.Equals("Deleted Items"))
           taskItem = null;
-        Marshal.ReleaseComObject(parent);
+        ComObjects.release(parent);
       }
       return taskItem;
     }
@@ -421,9 +422,9 @@ namespace SelroLia
             ci = (Outlook.ContactItem)foundContacts.GetFirst();
             c = new Contact(ci);
           }
-          Marshal.ReleaseComObject(items);
-          Marshal.ReleaseComObject(foundContacts);
-          Marshal.ReleaseComObject(f);
+          ComObjects.release(items);
+          ComObjects.release(foundContacts);
+          ComObjects.release(f);
         }
         catch(Exception)
         {

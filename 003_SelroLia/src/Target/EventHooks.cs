@@ -8,7 +8,7 @@ using System.Reflection;
 using Microsoft.Win32;
 
 using Outlook = Microsoft.Office.Interop.Outlook;
-using Office = Microsoft.Office.Interop.Office;
+using Office = Microsoft.Office.Core;
  
 
 using Redemption;
@@ -23,6 +23,7 @@ namespace SelroLia {
         private Outlook.Application _outlook;
         Outlook.Items _sentMailItems;
         Outlook.Items _contactItems;
+        Outlook.Items _inboxItems;
         private bool _deleteFromSent;
         private Redemption.MAPIUtils _mapiUtils;
         Outlook.Inspectors _inspectors;
@@ -45,6 +46,80 @@ namespace SelroLia {
         public EventHooks(Outlook.Application outlook) {
             _outlook = outlook;
             _me = this;
+        }
+
+        public void init() {
+            Services serv = Services.getInstance();
+            _log = Logging.Log.getInstance();
+            _mapiUtils = new MAPIUtilsClass();
+
+            _outlook.ItemSend += new Outlook.ApplicationEvents_11_ItemSendEventHandler(sentItem);
+            _sentMailFolder = serv.getSentMailFolder();
+            _sentMailItems = _sentMailFolder.Items;
+            _sentMailItemsAddHandler = new Outlook.ItemsEvents_ItemAddEventHandler(sentFolderItemAdd);
+            _sentMailItems.ItemAdd += _sentMailItemsAddHandler;
+
+            _contactsFolder = serv.getContactsFolder();
+            _contactItems = _contactsFolder.Items;
+            _contactsItemsAddHandler = new Outlook.ItemsEvents_ItemAddEventHandler(newContact);
+            _contactItems.ItemAdd += _contactsItemsAddHandler;
+
+            _inboxItems = serv.getDefaultInboxFolder().Items;
+            _inboxItems.ItemAdd += new Outlook.ItemsEvents_ItemAddEventHandler(newMail);
+
+            _currentExplorer = _outlook.ActiveExplorer();
+            _folderSwitchEvent = new Outlook.ExplorerEvents_FolderSwitchEventHandler(changedFolderEvent);
+            _currentExplorer.FolderSwitch += _folderSwitchEvent;
+
+            _inspectors = _outlook.Inspectors;
+            _newInspectorEvent = new Outlook.InspectorsEvents_NewInspectorEventHandler(newInspector);
+            _inspectors.NewInspector += _newInspectorEvent;
+        }
+
+        // the "Obrorex" bar of a mail or contact window: an add button and the contact-type drop-down
+        private void newInspector(Outlook.Inspector inspector) {
+            bool isMail = inspector.CurrentItem is Outlook.MailItem;
+            if (!isMail && !(inspector.CurrentItem is Outlook.ContactItem)) {
+                return;
+            }
+            Office.CommandBar bar = inspector.CommandBars.Add("Obrorex", Office.MsoBarPosition.msoBarTop, false, true);
+            Office.CommandBarButton btn = (Office.CommandBarButton)bar.Controls.Add(
+                Office.MsoControlType.msoControlButton, Missing.Value, Missing.Value, Missing.Value, true);
+            btn.Caption = "Add AgentOutlook Contact:";
+            if (isMail) {
+                btn.Click += new Office._CommandBarButtonEvents_ClickEventHandler(createNewContactFromEmail);
+            } else {
+                btn.Click += new Office._CommandBarButtonEvents_ClickEventHandler(createNewContactFromContact);
+            }
+            initializeNewContactComboBox((Office.CommandBarComboBox)bar.Controls.Add(
+                Office.MsoControlType.msoControlDropdown, Missing.Value, Missing.Value, Missing.Value, true));
+            bar.Visible = true;
+        }
+
+        public void addAgentOutlookToolBar() {
+            Office.CommandBars bars = _outlook.ActiveExplorer().CommandBars;
+            _obrorexCmdBar = removeDuplicateCommandBars(bars);
+            if (_obrorexCmdBar != null) {
+                _obrorexCmdBar.Delete();
+            }
+            _obrorexCmdBar = bars.Add(AO_COMMANDBAR_NAME, Office.MsoBarPosition.msoBarTop, false, true);
+            Office.CommandBarControls controls = _obrorexCmdBar.Controls;
+
+            _gotoButton = (Office.CommandBarButton)controls.Add(
+                Office.MsoControlType.msoControlButton, Missing.Value, Missing.Value, Missing.Value, true);
+            _gotoButton.Caption = "Goto AgentOutlook";
+            _gotoButton.Click += new Office._CommandBarButtonEvents_ClickEventHandler(gotoAgentOutlook);
+            addButtonImage(_gotoButton, "SelroLia.images.goto.png");
+
+            _addButton = (Office.CommandBarButton)controls.Add(
+                Office.MsoControlType.msoControlButton, Missing.Value, Missing.Value, Missing.Value, true);
+            _addButton.Caption = "Add AgentOutlook Contact:";
+            _addButton.Click += new Office._CommandBarButtonEvents_ClickEventHandler(addContacts);
+            addButtonImage(_addButton, "SelroLia.images.add.png");
+
+            initializeNewContactComboBox((Office.CommandBarComboBox)controls.Add(
+                Office.MsoControlType.msoControlDropdown, Missing.Value, Missing.Value, Missing.Value, true));
+            _obrorexCmdBar.Visible = true;
         }
 
         private void initializeNewContactComboBox(Office.CommandBarComboBox combo) {
@@ -96,13 +171,13 @@ namespace SelroLia {
                     processedMail = true;
                     Contacts.Contact newContact = addContactFromEmail(mItem, contactType);
                     addedContacts ++;
-                    Marshal.ReleaseComObject(mItem);
+                    ComObjects.release(mItem);
                 } else {
                     cItem = item as Outlook.ContactItem;
                     if (cItem != null) {
                         addContactFromContact(cItem, contactType);
                         addedContacts ++;
-                        Marshal.ReleaseComObject(cItem);
+                        ComObjects.release(cItem);
                     } else {
                         _log.log(Logging.LogConstants.LogCategories.Error, Logging.LogConstants.LogPriorities.High,
                             "Trying to add new contact from wrong explorer");
@@ -255,7 +330,7 @@ namespace SelroLia {
                     // set the explorer to the main folder and refresh
                     Outlook.Explorer expl = _outlook.ActiveExplorer();
                     expl.CurrentFolder = serv.getMainFolder();
-                    Marshal.ReleaseComObject(curItem);
+                    ComObjects.release(curItem);
                 }
             }
         }
@@ -280,7 +355,7 @@ namespace SelroLia {
                     // set the explorer to the main folder and refresh
                     Outlook.Explorer expl = _outlook.ActiveExplorer();
                     expl.CurrentFolder = serv.getMainFolder();
-                    Marshal.ReleaseComObject(curItem);
+                    ComObjects.release(curItem);
                 }
             }
         }
@@ -299,8 +374,8 @@ namespace SelroLia {
                 _outlook.ActiveExplorer().CurrentFolder = contactsFolder;
                 _outlook.ActiveExplorer().CurrentFolder = cFolder;
 
-                Marshal.ReleaseComObject(cFolder);
-                Marshal.ReleaseComObject(contactsFolder);
+                ComObjects.release(cFolder);
+                ComObjects.release(contactsFolder);
 
             }
 
@@ -361,13 +436,13 @@ namespace SelroLia {
                     savedMail.Save();
                     saveToDb(savedMail, true);
                 }
-                Marshal.ReleaseComObject(contactsFolder);
+                ComObjects.release(contactsFolder);
                 if (_deleteFromSent) {
                     _log.log(Logging.LogConstants.LogCategories.General, Logging.LogConstants.LogPriorities.Debug,
                         "Deleting mail from sent items");
                     mItem.Delete();
                 }
-                Marshal.ReleaseComObject(mItem);
+                ComObjects.release(mItem);
             }
         }
 
@@ -430,7 +505,7 @@ namespace SelroLia {
                     _log.log(Logging.LogConstants.LogCategories.General, Logging.LogConstants.LogPriorities.Debug,
                         "Successfully saved new mail item");
                 }
-                Marshal.ReleaseComObject(contactsFolder);
+                ComObjects.release(contactsFolder);
                 mWrapper.release();
             }
         }
@@ -449,11 +524,11 @@ namespace SelroLia {
                     mItem.DeleteAfterSubmit = false;
                 }
                 if (sentTo != null) {
-                    Marshal.ReleaseComObject(sentTo);
+                    ComObjects.release(sentTo);
                 }
                 _log.log(Logging.LogConstants.LogCategories.General, Logging.LogConstants.LogPriorities.Debug,
                     "sending an email");
-                Marshal.ReleaseComObject(item);
+                ComObjects.release(item);
             }
         }
 
@@ -504,14 +579,14 @@ namespace SelroLia {
         public void shutdown() {
             if (_sentMailItems != null) {
                 _sentMailItems.ItemAdd -= _sentMailItemsAddHandler;
-                Marshal.ReleaseComObject(_sentMailItems);
-                Marshal.ReleaseComObject(_sentMailFolder);
+                ComObjects.release(_sentMailItems);
+                ComObjects.release(_sentMailFolder);
             }
 
             _mapiUtils = null;
             if (_currentExplorer != null) {
                 _currentExplorer.FolderSwitch -= _folderSwitchEvent;
-                Marshal.ReleaseComObject(_currentExplorer);
+                ComObjects.release(_currentExplorer);
             }
             if (_inspectors != null) {
                 _inspectors.NewInspector -= _newInspectorEvent;
@@ -745,20 +820,20 @@ namespace SelroLia {
                                         newSvcFolder.WebViewURL = @"res://" +
                                             installRoot + @"ObrorexRes.dll/obrorex.html";
 
-                                        Marshal.ReleaseComObject(folders);
+                                        ComObjects.release(folders);
                                         folders = newSvcFolder.Folders;
                                         Outlook.MAPIFolder subFolder = folders.GetFirst();
                                         do {
                                             subFolder.WebViewOn= true;
                                             subFolder.WebViewURL = @"res://" +
                                                 installRoot + @"ObrorexRes.dll/rv_main.html";
-                                            Marshal.ReleaseComObject(subFolder);
+                                            ComObjects.release(subFolder);
                                             subFolder = folders.GetNext();
                                         } while(subFolder != null);
                                     }
-                                    Marshal.ReleaseComObject(newSvcFolder);
+                                    ComObjects.release(newSvcFolder);
                                 }
-                                Marshal.ReleaseComObject(folders);
+                                ComObjects.release(folders);
                                 if (!found) {
                                     count ++;
                                     System.Threading.Thread.Sleep(1500);

@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using SelroLia.Test;
-using SelroLia.Misc;
 using Outlook      = Microsoft.Office.Interop.Outlook;
 using SelroLia.CommunicationLog;
 using SelroLia.Wrapper;

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using SelroLia.Views;
 using System.Text.RegularExpressions;
 
 namespace SelroLia.Util

@@ -3,7 +3,6 @@ using System.Collections;
 using System.IO;
 using SelroLia.Contacts;
 using SelroLia.Test;
-using SelroLia.Misc;
 using Outlook      = Microsoft.Office.Interop.Outlook;
 
 namespace SelroLia.Util

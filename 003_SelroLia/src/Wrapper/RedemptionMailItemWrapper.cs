@@ -1,6 +1,5 @@
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using SelroLia.Misc;
 using Redemption;
 using Outlook = Microsoft.Office.Interop.Outlook;
 using SelroLia.Tests;
@@ -61,7 +60,7 @@ namespace SelroLia.Wrapper {
 
         public void release() {
             if(_item != null)
-                Marshal.ReleaseComObject(_item);
+                ComObjects.release(_item);
         }
     }
 }

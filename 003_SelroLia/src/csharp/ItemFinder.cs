@@ -166,7 +166,7 @@ namespace SelroLia
 					if (!found) 
 					{
 						//try to clear memory
-						System.Runtime.InteropServices.Marshal.ReleaseComObject(item);
+						ComObjects.release(item);
 					}
 
 					found = false;
@@ -232,8 +232,8 @@ namespace SelroLia
 				ctr ++;
 			}
 
-			System.Runtime.InteropServices.Marshal.ReleaseComObject(logItems);
-			System.Runtime.InteropServices.Marshal.ReleaseComObject(log);
+			ComObjects.release(logItems);
+			ComObjects.release(log);
 
 			return count;
 		}

@@ -111,8 +111,8 @@ namespace SelroLia
 			_item = new SafeContactItem();
 			contact = (Outlook.ContactItem)items.Add("IPM.Contact");
 			_item.Item = contact;						
-			System.Runtime.InteropServices.Marshal.ReleaseComObject(m);
-			System.Runtime.InteropServices.Marshal.ReleaseComObject(items);
+			ComObjects.release(m);
+			ComObjects.release(items);
 		}
 	}
 }

@@ -71,7 +71,7 @@ namespace Obrorex
 
         private void closeMainWindow()
         {
-            _log.log(LogConstants.CAT_USAGE, LogConstants.PRIORITY_DEBUG,
+            _log.log(LogConstants.LogCategories.Usage, LogConstants.LogPriorities.Debug,
                      "end:AgentOutlook Closing");
             _log.generalLog("AgentOutlook exiting");
 
@@ -101,7 +101,7 @@ namespace Obrorex
         {
             if (_log != null)
             {
-                _log.log(LogConstants.CAT_INFO, LogConstants.PRIORITY_INFO,
+                _log.log(LogConstants.LogCategories.General, LogConstants.LogPriorities.Low,
                       "AgentOutlook is disconnecting");
                 _log.close();
             }
@@ -172,7 +172,7 @@ namespace Obrorex
          */
         public Object execute(String xml)
         {
-            _log.log(LogConstants.CAT_INFO, LogConstants.PRIORITY_INFO,
+            _log.log(LogConstants.LogCategories.General, LogConstants.LogPriorities.Low,
                      "Execute:\n" + xml);
             Object retVal = null;
             DateTime startTime = DateTime.Now;
@@ -356,7 +356,7 @@ namespace Obrorex
                                 }
                             default:
                                 {
-                                    _log.log(LogConstants.CAT_INFO, LogConstants.PRIORITY_NOTICE,
+                                    _log.log(LogConstants.LogCategories.General, LogConstants.LogPriorities.Medium,
                                            "Unknown cmd: " + cmd);
                                     break;
                                 }
@@ -381,7 +381,7 @@ namespace Obrorex
                             paramVals += ":" + _usageParams[i];
                         }
                         _usageParams.Clear();
-                        _log.log(LogConstants.CAT_USAGE, LogConstants.PRIORITY_DEBUG,
+                        _log.log(LogConstants.LogCategories.Usage, LogConstants.LogPriorities.Debug,
                                "u:" + ts.Milliseconds + ":" + cmd + paramVals);
                     }
                 }
@@ -454,7 +454,7 @@ namespace Obrorex
                             }
                         default:
                             {
-                                _log.log(LogConstants.CAT_INFO, LogConstants.PRIORITY_ERR,
+                                _log.log(LogConstants.LogCategories.General, LogConstants.LogPriorities.High,
                                        "Unknown param type: " + type + " for param " + arg);
                                 break;
                             }
@@ -540,7 +540,7 @@ namespace Obrorex
             string sortType = args["sortType"].ToString();
             string sortCol = args["col"].ToString();
             bool asc = (bool)args["asc"];
-            _log.log(LogConstants.CAT_INFO, LogConstants.PRIORITY_INFO,
+            _log.log(LogConstants.LogCategories.General, LogConstants.LogPriorities.Low,
                    "sort() call: " + sortType + " : " + sortCol + " : " + asc);
             ContactList cList;
             
@@ -759,7 +759,7 @@ namespace Obrorex
 
             IPage mPage = PagesFactory.getInstance().getPage(sortType);
             string pageHtml = mPage.getPage(_outlook, id, subId, sortCol, asc);
-            _log.log(LogConstants.CAT_DEBUG, LogConstants.PRIORITY_DEBUG,
+            _log.log(LogConstants.LogCategories.General, LogConstants.LogPriorities.Debug,
                 "Div: " + sortType + " with id: " + id + " SubId: " + subId + " Generated: " + pageHtml);
             return pageHtml;
         }
@@ -780,7 +780,7 @@ namespace Obrorex
         {
             Contacts contacts = new Contacts();
             int num = contacts.dbCleanUp();
-            _log.log(LogConstants.CAT_INFO, LogConstants.PRIORITY_INFO,
+            _log.log(LogConstants.LogCategories.General, LogConstants.LogPriorities.Low,
                    "db cleanup called.  Cleaned up : " + num);
 
             return num;
@@ -806,7 +806,7 @@ namespace Obrorex
             Outlook.NameSpace nSpace = _outlook.GetNamespace("MAPI");
             Object testObj = nSpace.GetItemFromID(entryId, storeId);
 
-            _log.log(LogConstants.CAT_INFO, LogConstants.PRIORITY_INFO,
+            _log.log(LogConstants.LogCategories.General, LogConstants.LogPriorities.Low,
                      "showing items : " + entryId + " : " + testObj +
                      (testObj != null ? "found Item" : "didn't find item"));
 
@@ -850,7 +850,7 @@ namespace Obrorex
                                         }
                                         catch (System.Exception e)
                                         {
-                                            _log.log(LogConstants.CAT_INFO, LogConstants.PRIORITY_ERR,
+                                            _log.log(LogConstants.LogCategories.General, LogConstants.LogPriorities.High,
                                                 "Warning: Couldn't find contact item: " + id + " to delete. Error: " + e.Message);
                                         }
                                             break;                                        
@@ -871,7 +871,7 @@ namespace Obrorex
                                         }
                                         catch (System.Exception e)
                                         {
-                                            _log.log(LogConstants.CAT_INFO, LogConstants.PRIORITY_ERR,
+                                            _log.log(LogConstants.LogCategories.General, LogConstants.LogPriorities.High,
                                                 "Warning: Couldn't find email item: " + id + " to delete. Error: " + e.Message);
                                         }
                                          
@@ -1136,12 +1136,12 @@ namespace Obrorex
                     }
                     catch (System.Exception e)
                     {
-                        _log.log(LogConstants.CAT_INFO, LogConstants.PRIORITY_ERR,
+                        _log.log(LogConstants.LogCategories.General, LogConstants.LogPriorities.High,
                             "Warning: Couldn't find contact item: " + curId + " to delete. Error: " + e.Message);
                     }
                 }
             }
-            _log.log(LogConstants.CAT_INFO, LogConstants.PRIORITY_INFO,
+            _log.log(LogConstants.LogCategories.General, LogConstants.LogPriorities.Low,
                             "creating email : " + emailStr);
             if (created > 0)
             {
@@ -1211,7 +1211,7 @@ namespace Obrorex
                     }
                 }
             }
-            _log.log(LogConstants.CAT_INFO, LogConstants.PRIORITY_INFO,
+            _log.log(LogConstants.LogCategories.General, LogConstants.LogPriorities.Low,
                    "creating email : " + str);
 
             if (created > 0)
@@ -1250,7 +1250,7 @@ namespace Obrorex
                     {
                         retVal = "<select id=\"RVDLContactStatus\" size=\"6\" multiple>";
                         retVal += ListFactory.getInstance().getList(
-                             ListConstants.LIST_CONTACT_ROLES_RANGE, "", contactType);
+                             ListConstants.ListTypes.DLStatusList, "", contactType);
                         retVal += "</select>";
                         break;
                     }
@@ -1269,7 +1269,7 @@ namespace Obrorex
             string contactType = args["param"].ToString();
             string retVal = "<select id=\"RVDLFilter\""
                 + " onchange=\"javascript:clearObject('RVDLFilterParam',this.id,'==','None');\">";
-            retVal += ListFactory.getInstance().getList(ListConstants.LIST_TOOLS_DL_FILTERS, "", contactType);
+            retVal += ListFactory.getInstance().getList(ListConstants.ListTypes.DLFiltersList, "", contactType);
             retVal += "</select>";
 
             return retVal;
@@ -1287,7 +1287,7 @@ namespace Obrorex
                     {
                         retVal = "<select id=\"RVDLFilterParam\">";
                         retVal += ListFactory.getInstance().getList(
-                                  ListConstants.LIST_ALL_STATES, curVal);
+                                  ListConstants.ListTypes.StateList, curVal);
                         retVal += "</select>";
                         break;
                     }
@@ -1296,7 +1296,7 @@ namespace Obrorex
                     {
                         retVal = "<select id=\"RVDLFilterParam\">";
                         retVal += ListFactory.getInstance().getList(
-                             ListConstants.LIST_CONTACTS_NAMES, curVal);
+                             ListConstants.ListTypes.AgentList, curVal);
                         retVal += "</select>";
                         break;
                     }
@@ -1612,9 +1612,9 @@ namespace Obrorex
 
                                                 
                                             }
-                                            Marshal.ReleaseComObject(curFolder);
+                                            ComObjects.release(curFolder);
                                         }
-                                        Marshal.ReleaseComObject(folders);
+                                        ComObjects.release(folders);
                                         if (!foundObrorex)
                                         {
                                             tryCount++;
@@ -1691,14 +1691,14 @@ namespace Obrorex
                         do
                         {
                             theFolder.WebViewOn = false;
-                            Marshal.ReleaseComObject(theFolder);
+                            ComObjects.release(theFolder);
                         }
                         while ((theFolder = folders.GetNext()) != null);
                         
                     }
-                    Marshal.ReleaseComObject(curFolder);
+                    ComObjects.release(curFolder);
                 }
-                Marshal.ReleaseComObject(folders);
+                ComObjects.release(folders);
                 regKey.DeleteValue("RemoveSubFolderWebView", false);
             }
 
@@ -1763,11 +1763,11 @@ namespace Obrorex
                             break;
                         }
                         contact.save();
-                        Marshal.ReleaseComObject(cItem);
+                        ComObjects.release(cItem);
                     }
                 }
-                Marshal.ReleaseComObject(contacts);
-                Marshal.ReleaseComObject(contactFolder);
+                ComObjects.release(contacts);
+                ComObjects.release(contactFolder);
                 regKey.DeleteValue("AddContactTypeGroup", false);
 
             }

@@ -6,8 +6,6 @@ using SelroLia.Test;
 using SelroLia.Contacts;
 using SelroLia.Showings;
 using SelroLia.Expenses;
-using SelroLia.Misc;
-using SelroLia.Matching;
 
 namespace Obrorex.Tests
 {

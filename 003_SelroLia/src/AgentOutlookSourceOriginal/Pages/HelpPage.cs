@@ -3,6 +3,7 @@ using SelroLia;
 using SelroLia.Navigation;
 using SelroLia.Lists;
 using LLC = SelroLia.Lists.ListConstants;
+using Outlook = Microsoft.Office.Interop.Outlook;
 
 namespace SelroLia.Pages
 {

@@ -4,6 +4,7 @@ using SelroLia.Lists;
 using SelroLia.Contacts;
 using SelroLia.Menus;
 using SelroLia.Navigation;
+using Outlook = Microsoft.Office.Interop.Outlook;
 
 namespace SelroLia.Pages
 {

@@ -1,5 +1,6 @@
 using SelroLia.Lists;
 using SelroLia.Contacts;
+using Outlook = Microsoft.Office.Interop.Outlook;
 
 namespace SelroLia.Pages
 {

@@ -1,5 +1,6 @@
 using System;
 using SelroLia.Lists;
+using Outlook = Microsoft.Office.Interop.Outlook;
 
 namespace SelroLia.Pages
 {

@@ -1,5 +1,5 @@
 using SelroLia.Links;
-using SelroLia.Log;
+using Outlook = Microsoft.Office.Interop.Outlook;
 
 namespace SelroLia.Pages
 {

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Text;
 using SelroLia.Lists;
+using Outlook = Microsoft.Office.Interop.Outlook;
 
 namespace SelroLia.Pages
 {

@@ -1,6 +1,7 @@
 using System;
 using SelroLia.Expenses;
 using SelroLia.Contacts;
+using Outlook = Microsoft.Office.Interop.Outlook;
 
 namespace SelroLia.Pages
 {

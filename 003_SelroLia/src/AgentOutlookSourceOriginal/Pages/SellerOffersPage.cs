@@ -1,7 +1,7 @@
 using System;
 using SelroLia.Exceptions;
-using SelroLia.Log;
 using SelroLia.Offers;
+using Outlook = Microsoft.Office.Interop.Outlook;
 
 namespace SelroLia.Pages
 {

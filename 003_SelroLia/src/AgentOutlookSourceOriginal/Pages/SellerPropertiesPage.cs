@@ -1,5 +1,6 @@
 using System;
 using SelroLia.Properties;
+using Outlook = Microsoft.Office.Interop.Outlook;
 
 namespace SelroLia.Pages
 {

@@ -6,6 +6,7 @@ using SelroLia;
 using SelroLia.Lists;
 using SelroLia.FieldFormatters;
 using SelroLia.Exceptions;
+using Outlook = Microsoft.Office.Interop.Outlook;
 
 namespace SelroLia.Offers
 {

@@ -2,7 +2,6 @@ using System.Collections;
 
 using SelroLia.Test;
 using SelroLia.Exceptions;
-using SelroLia.Agenda;
 using SelroLia.Contacts;
 using SelroLia.Navigation;
 

@@ -1,6 +1,7 @@
 using SelroLia.Search;
 using SelroLia.Test;
 using SelroLia.Contacts;
+using Outlook = Microsoft.Office.Interop.Outlook;
 
 namespace SelroLia.Search.Tests
 {

@@ -1,5 +1,5 @@
 using System;
-using System.Collections.Generic;
+using System.Collections.Generic; using SelroLia.Contacts;
 
 namespace SelroLia.Cache {
 	public class ContactsCache : ICache {
@@ -104,6 +104,9 @@ namespace SelroLia.Cache {
 		
 		private ContactsCache() {
 			_cache = new System.Collections.Hashtable();
+			SelroLia.Contacts.Contact.propertyChanged += propChanged;
+			SelroLia.Contacts.Contact.contactDeleted += contactDeleted;
+			Services.licenseInstalled += licenseInstalled;
 		}
 	}
 }

@@ -3,7 +3,6 @@ using SelroLia.Logging;
 using SelroLia.Contacts;
 using Outlook = Microsoft.Office.Interop.Outlook;
 using Redemption;
-using SelroLia.Logging.LogConstants;
 
 namespace SelroLia.CommunicationLog {
     public class ComLog {
@@ -204,7 +203,7 @@ namespace SelroLia.CommunicationLog {
             ed.execute(sql);
 
             //log
-            s.log(LogCategories.General, LogPriorities.Low, 
+            s.log(LogConstants.LogCategories.General, LogConstants.LogPriorities.Low, 
                 "Saved email to the database successfully");
 
         }

@@ -99,7 +99,6 @@ namespace SelroLia.Contacts
 			ExternalData ed = ExternalData.getInstance();
 			DataSet ds;
 			Outlook.MAPIFolder contFold = Services.getInstance().getContactsMailFolder();
-			Outlook.MAPIFolder apptsFolder = Services.getInstance().getMapi();
 			int rowRet = 0;
 			System.Collections.ArrayList localIds = new System.Collections.ArrayList();
 
@@ -135,13 +134,13 @@ namespace SelroLia.Contacts
 					}
 				}
 
-				Marshal.ReleaseComObject(item);
+				ComObjects.release(item);
 				if (targetItem != null)
-					Marshal.ReleaseComObject(targetItem);
+					ComObjects.release(targetItem);
 				item = Items.GetNext();
 			}
-			Marshal.ReleaseComObject(contFold);
-			Marshal.ReleaseComObject(Items);
+			ComObjects.release(contFold);
+			ComObjects.release(Items);
 
 			foreach (string leftEntryId in localIds)
 			{

@@ -3,6 +3,7 @@ using System.Web;
 
 using SelroLia;
 using SelroLia.Logging;
+using Outlook = Microsoft.Office.Interop.Outlook;
 
 namespace SelroLia.Lists
 {

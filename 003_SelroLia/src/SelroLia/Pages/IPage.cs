@@ -1,4 +1,5 @@
 using System;
+using Outlook = Microsoft.Office.Interop.Outlook;
 
 namespace SelroLia.Pages
 {

@@ -8,6 +8,7 @@ using Expenses = SelroLia.Expenses;
 using Showings = SelroLia.Showings;
 using Links = SelroLia.Links;
 using DistribLists = SelroLia.DistribLists;
+using Outlook = Microsoft.Office.Interop.Outlook;
 
 namespace SelroLia.Submit
 {

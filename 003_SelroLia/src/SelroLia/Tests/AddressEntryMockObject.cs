@@ -1,5 +1,6 @@
 using System;
 using Redemption;
+using Outlook = Microsoft.Office.Interop.Outlook;
 
 namespace SelroLia.Tests
 {

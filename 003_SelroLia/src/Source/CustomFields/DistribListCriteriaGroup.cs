@@ -2,6 +2,7 @@ using SelroLia;
 using System.Data;
 using Redemption;
 using System.Collections;
+using Outlook = Microsoft.Office.Interop.Outlook;
 
 
 namespace SelroLia.DistribLists.Criteria

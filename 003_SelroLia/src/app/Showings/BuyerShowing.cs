@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Text.RegularExpressions;
 using System.Reflection;
-using Outlook;
+using Outlook = Microsoft.Office.Interop.Outlook; using Microsoft.Office.Interop.Outlook;
 using Redemption;
 using SelroLia.Contacts;
 using SelroLia.Util;
@@ -10,7 +10,6 @@ using SelroLia.Exceptions;
 using SelroLia.Logging;
 using SelroLia.Properties;
 using SelroLia.Lists;
-using SelroLia.URLs;
 
 namespace SelroLia.Showings
 {

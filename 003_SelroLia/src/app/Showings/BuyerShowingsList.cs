@@ -1,5 +1,5 @@
 using System;
-using Outlook;
+using Outlook = Microsoft.Office.Interop.Outlook; using Microsoft.Office.Interop.Outlook;
 using Redemption;
 
 namespace SelroLia.Showings

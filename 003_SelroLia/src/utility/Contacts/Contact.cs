@@ -13,7 +13,7 @@ namespace SelroLia.Contacts {
 	using System.Data.SqlClient;
 	
 	using Redemption;
-	using Outlook;
+	using Outlook = Microsoft.Office.Interop.Outlook; using Microsoft.Office.Interop.Outlook;
 
 	using SelroLia;
 	using SelroLia.Exceptions;
@@ -82,7 +82,7 @@ namespace SelroLia.Contacts {
 			}
 			initializeApps();
 
-			Marshal.ReleaseComObject(contactFolder);
+			ComObjects.release(contactFolder);
 		}
 		
 		private string getDefaultEmailAddress() {
@@ -1571,7 +1571,7 @@ namespace SelroLia.Contacts {
 				prop = addMissingProp(name);
 			}
 			string val = formatUserProp(name, prop);
-			Marshal.ReleaseComObject(prop);
+			ComObjects.release(prop);
 			return val;
 		}
 
@@ -1671,7 +1671,7 @@ namespace SelroLia.Contacts {
 				}
 			}
 
-			Marshal.ReleaseComObject(prop);
+			ComObjects.release(prop);
 		}
 
 		private object getBuyerFinancialInfo(string name, bool returnAsString) {

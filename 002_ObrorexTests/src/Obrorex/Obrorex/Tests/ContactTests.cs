@@ -3,6 +3,7 @@ using System.Collections;
 
 using SelroLia.Test;
 using SelroLia.Contacts;
+using Outlook = Microsoft.Office.Interop.Outlook;
 
 namespace Obrorex.Tests
 {

@@ -3,7 +3,8 @@ using System.Collections;
 using System.Runtime.InteropServices;
 using SelroLia.Contacts;
 using SelroLia.Lists;
-using OutlookConstants=SelroLia.ObrorexConstants.OutlookConstants;
+using OutlookConstants=SelroLia.OutlookConstants;
+using Outlook = Microsoft.Office.Interop.Outlook;
 
 namespace SelroLia.Lists
 {
@@ -45,6 +46,7 @@ namespace SelroLia.Lists
 		{
 			if(_updateNeeded)
 			{
+				initList();
 				Services svcs = Services.getInstance();
 				Outlook.MAPIFolder contactsFolder = svcs.getContactsFolder();
 				Outlook.Items items,res;
@@ -83,8 +85,8 @@ namespace SelroLia.Lists
 					}	
 				}	
 
-				Marshal.ReleaseComObject(res);
-				Marshal.ReleaseComObject(contactsFolder);
+				ComObjects.release(res);
+				ComObjects.release(contactsFolder);
 			}
 		}
 			

@@ -1,6 +1,6 @@
 using System;
 using System.Collections;
-using Outlook;
+using Outlook = Microsoft.Office.Interop.Outlook;
 using Redemption;
 
 namespace SelroLia.Events

@@ -4,6 +4,7 @@ using System.Reflection;
 using System.Collections;
 using SelroLia.Exceptions;
 using SelroLia.Lists;
+using Outlook = Microsoft.Office.Interop.Outlook;
 
 namespace SelroLia.Offers {
 	/// <summary>
