@@ -47,7 +47,7 @@ namespace SelroLia.DistribLists.Criteria
 				}
 				else
 				{
-					AGENT = "RVBOfferLisingAgentId";
+					AGENT = "RVBOfferListingAgentId";
 				}
 			}
 			else
@@ -59,7 +59,7 @@ namespace SelroLia.DistribLists.Criteria
 				}
 				else
 				{
-					AGENT = "RVSOfferLisingAgentId";
+					AGENT = "RVSOfferListingAgentId";
 				}
 			}
 			sql = sql + AGENT + "='" + _agentId.Replace("'","''") + "'";

@@ -677,10 +677,10 @@ namespace SelroLia.Contacts {
 			}
 
 			//delete all lease offers
-			propIds = ed.query("select RVLOfferId from LeaseOffers where RVLOfferContactId='"+escapeSql(_contact.EntryID)+"'");
+			propIds = ed.query("select RVLOfferId,RVLOfferType from LeaseOffers where RVLOfferContactId='"+escapeSql(_contact.EntryID)+"'");
 			if(propIds.Tables.Count > 0) {
 				foreach(DataRow row in propIds.Tables[0].Rows) {
-					BuyerOffer offer = new BuyerOffer(_contact.EntryID, row["RVBOfferId"].ToString());
+					LeaseOffer offer = new LeaseOffer(_contact.EntryID, row["RVLOfferId"].ToString(), row["RVLOfferType"].ToString());
 					offer.delete();
 				}
 			}
