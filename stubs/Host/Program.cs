@@ -4,6 +4,9 @@
 // execute returns on standard output; at the end of input Outlook shuts down.
 using System;
 using System.IO;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
 using Microsoft.Win32;
 using Extensibility;
 using Outlook = Microsoft.Office.Interop.Outlook;
@@ -40,6 +43,10 @@ namespace OutlookHost
 				key.SetValue("pstInstalled", "No");
 			}
 			key.Close();
+			key = Registry.LocalMachine.CreateSubKey(@"Software\Microsoft\Office\Outlook\Addins\Obrorex.Connect");
+			key.SetValue("FriendlyName", "AgentOutlook");
+			key.SetValue("LoadBehavior", 3);
+			key.Close();
 			key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Microsoft\Windows NT\CurrentVersion");
 			key.SetValue("CurrentVersion", "5.1");
 			key.SetValue("CSDVersion", "Service Pack 2");
@@ -57,6 +64,34 @@ namespace OutlookHost
 			return connect;
 		}
 
+		/// <summary>
+		/// Nobody sits at this screen: each message box the add-in shows is written to output ("[MessageBox] title: text")
+		/// and closed, as a click on its button would.
+		/// </summary>
+		public static void watchDialogs(TextWriter output)
+		{
+			Thread watcher = new Thread(delegate()
+			{
+				while(true)
+				{
+					Thread.Sleep(100);
+					foreach(Form f in Application.OpenForms)
+					{
+						FieldInfo text = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+						if(text != null && f.Visible)
+						{
+							Form box = f;
+							output.WriteLine("[MessageBox] " + box.Text + ": " + text.GetValue(box));
+							box.BeginInvoke((MethodInvoker)delegate() { box.Close(); });
+							break;
+						}
+					}
+				}
+			});
+			watcher.IsBackground = true;
+			watcher.Start();
+		}
+
 		/// <summary>Outlook shuts down: the add-in is told, then disconnected.</summary>
 		public static void stop(Obrorex.Connect connect)
 		{
@@ -68,6 +103,7 @@ namespace OutlookHost
 		[STAThread]
 		public static int Main(string[] args)
 		{
+			watchDialogs(Console.Out);
 			Obrorex.Connect connect = start(getHome());
 			string line;
 			while((line = Console.In.ReadLine()) != null)
