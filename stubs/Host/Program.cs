@@ -1,7 +1,9 @@
 // Stand-in for OUTLOOK.EXE (not Outlook code): leaves in the registry what Windows, Outlook's setup and the
 // product's installer would, starts the stand-in Outlook with the user's profile, loads the Obrorex.Connect
 // add-in, then plays the AgentOutlook folder home page: one XML command a line from standard input, what
-// execute returns on standard output; at the end of input Outlook shuts down.
+// execute returns on standard output (lines <user .../> are mail arriving and the user's clicks, see User.cs;
+// a line <print html="..."/> is the page's call of getPrintScreen(html), the path of the print page is printed);
+// at the end of input Outlook shuts down.
 using System;
 using System.IO;
 using System.Reflection;
@@ -110,7 +112,8 @@ namespace OutlookHost
 			{
 				if(line.Trim().Length > 0)
 				{
-					Console.WriteLine(connect.execute(line));
+					Console.WriteLine(line.TrimStart().StartsWith("<user") ? User.act(line) : line.TrimStart().StartsWith("<print")
+						? connect.getPrintScreen((string)System.Xml.Linq.XElement.Parse(line).Attribute("html")) : connect.execute(line));
 				}
 			}
 			stop(connect);

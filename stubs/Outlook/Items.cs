@@ -308,6 +308,12 @@ namespace Microsoft.Office.Interop.Outlook
 
 		void Email(int n, string value)
 		{
+			// as Outlook does, "Name <address>" keeps only the address
+			int lt = value == null ? -1 : value.LastIndexOf('<');
+			if (lt >= 0 && value.TrimEnd().EndsWith(">"))
+			{
+				value = value.Substring(lt + 1).TrimEnd().TrimEnd('>').Trim();
+			}
 			Put("Email" + n + "Address", value);
 			Put("Email" + n + "AddressType", string.IsNullOrEmpty(value) ? null : "SMTP");
 			Names();
@@ -369,10 +375,10 @@ namespace Microsoft.Office.Interop.Outlook
 		public OlImportance Importance { get { return (OlImportance)Number("Importance", 1); } set { Put("Importance", (int)value); } }
 		public OlFlagStatus FlagStatus { get { return (OlFlagStatus)Number("FlagStatus", 0); } set { Put("FlagStatus", (int)value); } }
 		public bool DeleteAfterSubmit { get { return Flag("DeleteAfterSubmit"); } set { Put("DeleteAfterSubmit", value); } }
-		/// <summary>The folder a sent copy goes to (null: Sent Items).</summary>
+		/// <summary>The folder a sent copy goes to (Sent Items unless set).</summary>
 		public MAPIFolder SaveSentMessageFolder
 		{
-			get { return Session.Wrap(Session.FolderById(Text("SaveSentMessageFolder"))); }
+			get { return Session.Wrap(Session.FolderById(Text("SaveSentMessageFolder")) ?? Session.DefaultFolder(OlDefaultFolders.olFolderSentMail)); }
 			set { Put("SaveSentMessageFolder", value == null ? null : value.EntryID); }
 		}
 

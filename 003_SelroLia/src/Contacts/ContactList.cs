@@ -567,11 +567,11 @@ namespace SelroLia.Contacts
 					case "search":
 						restrictStr += searchRestrictStr(filter);
 						break;
-					case "RVBUYERSTATUS":
+					case "status":
 						restrictStr += " AND ([RVBUYERSTATUS]='" + filter + "')";
 						break;
 					case "agent":
-						restrictStr += " AND ([RVBUYERSTATUS]='" + filter + "')";
+						restrictStr += " AND ([RVBuyerAgent]='" + filter + "')";
 						break;
 					case "all":
 					default:

@@ -202,7 +202,7 @@ namespace SelroLia.Events
          }
          else
          {
-            offSet += 3;   // go past ' for'
+            offSet += 5;   // go past ' for'
          }
 
          if (offSet != -1)

@@ -107,10 +107,10 @@ namespace SelroLia.Range
 
 		private void setSpan()
 			{
-			if (_total >= _max)
+			if (_total - _top >= _max)
 				_span = _max;
 			else
-				_span = _total;
+				_span = _total - _top;
 			}
 		}
 	}

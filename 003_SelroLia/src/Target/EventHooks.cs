@@ -65,7 +65,12 @@ namespace SelroLia {
             _contactItems.ItemAdd += _contactsItemsAddHandler;
 
             _inboxItems = serv.getDefaultInboxFolder().Items;
-            _inboxItems.ItemAdd += new Outlook.ItemsEvents_ItemAddEventHandler(newMail);
+            // newMail takes the mail as a Redemption SafeMailItem (RedemptionMailItemWrapper)
+            _inboxItems.ItemAdd += delegate(object item) {
+                Redemption.SafeMailItem smi = new Redemption.SafeMailItemClass();
+                smi.Item = item;
+                newMail(smi);
+            };
 
             _currentExplorer = _outlook.ActiveExplorer();
             _folderSwitchEvent = new Outlook.ExplorerEvents_FolderSwitchEventHandler(changedFolderEvent);

@@ -56,6 +56,9 @@ namespace SelroLia.Pages
                 }
                 
                 helpPage = serv.getHtmlPage("Help", helpFile);
+                if ( helpPage.StartsWith( "ERROR: Resource" ) ) {
+                    helpPage = serv.getHtmlPage("Help", "help_notFound.htm");
+                }
             } catch ( Exception ){
                 helpPage = serv.getHtmlPage("Help", "help_notFound.htm");
             }

@@ -26,7 +26,7 @@ namespace SelroLia.Plugins.NewContactMailParsers {
 			result["RVCONTACTCURRENTEMAIL"] = vcard.getProperty("email");
 
 			result["RVCONTACTWORKPHONE"] = vcard.getProperty("workPhone");
-			result["RVCONTACTHOMEPHONE"] = vcard.getProperty("homeCity");
+			result["RVCONTACTHOMEPHONE"] = vcard.getProperty("homePhone");
 			result["RVCONTACTMOBILEPHONE"] = vcard.getProperty("mobilePhone");
 			result["RVCONTACTPAGERPHONE"] = vcard.getProperty("pagerPhone");
 			result["RVCONTACTOTHERPHONE"] = vcard.getProperty("ohterPhone");

@@ -10,10 +10,12 @@ namespace SelroLia.Forms
 		public WorkUnit(ICancelable ic)
 		{
 			_cancelable = ic;
+			// made here, on the caller's thread, before the worker that reports to it starts
+			_form = new WorkingForm(this);
+			System.IntPtr handle = _form.Handle;
 		}
 		public void begin()
 		{
-			_form = new WorkingForm(this);
 			_form.ShowDialog();
 		}
 		public void updateCompleted(int completed)
@@ -23,7 +25,8 @@ namespace SelroLia.Forms
 		}
 		public void done()
 		{
-			_form.Hide();
+			// the worker thread calls this: hide the dialog on its own thread (ends ShowDialog)
+			_form.BeginInvoke(new MethodInvoker(_form.Hide));
 		}
 		public void cancel()
 		{

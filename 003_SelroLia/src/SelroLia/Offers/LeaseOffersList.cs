@@ -81,7 +81,7 @@ namespace SelroLia.Offers
         public void deleteBlanks()
         {
             ExternalData ed = ExternalData.getInstance();
-            string query = "select RVLOfferContactId,RVLOfferId from LeaseOffers WHERE RVLOfferAddress=''";
+            string query = "select RVLOfferContactId,RVLOfferId from LeaseOffers WHERE RVLOfferAddress='' AND RVLOfferType='" + sqlEscape(_type) + "'";
             DataSet ds = ed.query(query);
 
             if (ds.Tables.Count > 0)

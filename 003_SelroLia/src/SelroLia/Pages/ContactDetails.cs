@@ -108,6 +108,8 @@ namespace SelroLia.Pages
 
     public string getSubArea(Outlook.Application outlook, string contactTypeGroup, string contactType, string selectedArea, string id) {
       StringBuilder sb = new StringBuilder();
+      _selectedArea = selectedArea;
+      if(_currentContact==null && !_newItem) _currentContact = new Contact(id);
       IPage pg = PagesFactory.getInstance().getPage("contactSubInfoSingleArea");
 
       switch(contactTypeGroup) {

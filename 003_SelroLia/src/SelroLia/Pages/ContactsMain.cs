@@ -84,6 +84,8 @@ namespace SelroLia.Pages
 			_selectedArea = displayArea;
 			
 			buffer.Append(MenuFactory.getInstance().getMenu(MenuConstants.MenuTypes.ContactsMainMenu, displayArea));
+			displayArea = displayArea.Split(':')[0];
+			_selectedArea = displayArea;
 			buffer.Append("<div id=\"mainBody\">");
 
 			string[] filter = null;

@@ -194,7 +194,7 @@ namespace SelroLia.CustomFields
 							DataRow drSel = (DataRow)existsing[customRef];
 							// retrieve the customfield obejct
 							ICustomField cField = factory.getCustomField(drSel["rvCustomType"].ToString());
-							sql = "update CustomFieldsValues set rvCustomFieldValue=\"" + edata.getSafeSqlString(cField.getDbValue(de.Value.ToString())) + "\" where rvCustomEntryId=" + drSel["rvCustomEntryId"] + "";
+							sql = "update CustomFieldsValues set rvCustomFieldValue='" + edata.getSafeSqlString(cField.getDbValue(de.Value.ToString())) + "' where rvCustomEntryId=" + drSel["rvCustomEntryId"] + "";
 						} 
 						else
 						{

@@ -64,7 +64,7 @@ namespace SelroLia.DistribLists.Criteria
 			DataSet ds;
 			foreach(DistribListCriteria c in _criteria)
 			{
-				if(c.getCriteriaType() == DistribListCriteria.CriteriaType.OUTLOOK && c.useCriteria())
+				if(c.getCriteriaType() == DistribListCriteria.CriteriaType.OUTLOOK && c.useCriteria() && c.getCriteria().Length > 0)
 				{
 					criteriaQuery += c.getCriteria() + " AND ";
 				}

@@ -35,7 +35,7 @@ namespace SelroLia.Lists
 			}
 			else
 			{
-				_items = null;
+				_items = new ArrayList();
 			}
 
 			string list = "";
