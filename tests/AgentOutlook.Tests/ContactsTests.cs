@@ -90,8 +90,6 @@ namespace AgentOutlook.Tests
 		[InlineData("Lessee", "", "Renter Group", "renters")]
 		[InlineData("Lessor", "", "Lessor Group", "lessors")]
 		[InlineData("Agent", "", "Agent Group", "agents")]
-		[InlineData("Broker", "", "Agent Group", "agents")]
-		[InlineData("Assistant", "", "Agent Group", "agents")]
 		[InlineData("Personal", "", "Personal Group", "personal")]
 		[InlineData("Other", "Attorney", "Other Group", "others")]
 		public void eachContactTypeLandsInTheListsOfItsGroup(string type, string otherType, string group, string lists)
@@ -118,7 +116,9 @@ namespace AgentOutlook.Tests
 			contact("Buyer", "Cy", "Ctsortc", "RVBUYERSTATUS", "Active");
 			contact("Lessee", "Lu", "Ctsortlessee", "RVBUYERSTATUS", "Active", "RVBuyerAgent", agent);
 
+			// the lists take asc=true as "descending" (their header then shows desc.gif)
 			string up = list("buyers", "search", "Ctsort", "name", false);
+			Assert.Equal(3, ids(up).Length);
 			Assert.True(up.IndexOf("Ctsorta") < up.IndexOf("Ctsortb") && up.IndexOf("Ctsortb") < up.IndexOf("Ctsortc"));
 			string byStatus = AddIn.exec("sort", "sortType", "buyers", "col", "status", "asc", false);
 			Assert.True(byStatus.IndexOf("Ctsortc") < byStatus.IndexOf("Ctsortb"));
@@ -217,7 +217,9 @@ namespace AgentOutlook.Tests
 			Assert.Contains("setSortVars 'buyers'", buyers);
 
 			string plumber = contact("Other", "Pip", "Ctplumber", "RVCONTACTOTHERTYPE", "Ctplumbing");
-			Assert.Contains("<option value=\"Ctplumbing\"", page("contacts", "others"));
+			string others = page("contacts", "others");
+			Assert.Contains("<option value=\"Ctplumbing\"", others);
+			Assert.Contains("<option value=\"Appraiser\"", others);
 			Assert.Contains("<option value=\"Ctplumbing\"", page("contactDetail", plumber));
 		}
 

@@ -20,7 +20,7 @@ namespace AgentOutlook.Tests
 		}
 
 		/// <summary>Runs a program of the build as a user does (mono, with its own home and registry); what it printed.</summary>
-		static string run(string exe, string home, params string[] commands)
+		internal static string run(string exe, string home, params string[] commands)
 		{
 			ProcessStartInfo psi = new ProcessStartInfo("mono", "\"" + exe + "\"");
 			psi.UseShellExecute = false;
