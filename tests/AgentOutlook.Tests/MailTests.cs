@@ -1,11 +1,12 @@
 using System;
 using System.IO;
+using System.Diagnostics;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Text.RegularExpressions;
-using Mono.Data.Sqlite;
+using System.Threading;
 using OutlookStandIn;
 using SelroLia;
 using SelroLia.Contacts;
@@ -130,8 +131,19 @@ namespace AgentOutlook.Tests
 			Session.Deliver("Fay Mailtests", "fay@mailtests.example", "agent@example.com", "mailtests earlier from fay", "");
 			Contact c = contact("Fay", "fay@mailtests.example");
 			Assert.DoesNotContain("mailtests earlier from fay", emailLog(c));
+			int shown = AddIn.dialogs.ToString().Length;
 			AddIn.exec("findEmails", "contactId", c.getProperty("RVCONTACTENTRYID"));	// the stand-in's user picks the Inbox
 			Assert.Contains("mailtests earlier from fay", emailLog(c));
+			// the worker's own message box; wait till it is gone (two modal loops at once upset Mono's Windows Forms)
+			for(int i = 0; i < 100 && !AddIn.dialogs.ToString().Substring(shown).Contains("email(s) were found and added to the EmailLog"); i++)
+			{
+				Thread.Sleep(100);
+			}
+			Assert.Contains("email(s) were found and added to the EmailLog", AddIn.dialogs.ToString().Substring(shown));
+			while(System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Any(f => f.Text.EndsWith("found")))
+			{
+				Thread.Sleep(100);
+			}
 		}
 
 		[Fact]
@@ -167,48 +179,58 @@ namespace AgentOutlook.Tests
 		}
 
 		[Fact]
-		public void supportEmailShowsAMailWithTheLogsAttached()
+		public void aoImportTakesTheVendorsListThroughTheProxyOnce()
 		{
 			AddIn.connect();
-			AddIn.exec("supportEmail");
-			Outlook.MailItem mail = (Outlook.MailItem)Session.Application.ActiveInspector().CurrentItem;
-			Assert.Equal("support@vendor.example", mail.To);
-			Assert.Equal(new[] { "error.log", "usage.log" }, mail.Data.Attachments.Select(a => a.DisplayName));
-		}
-
-		[Fact]
-		public void aoImportTakesTheVendorsListThroughTheProxyOnceAndShutdownClosesTheLog()
-		{
-			string home = Path.Combine(Path.GetTempPath(), "ao-mail-" + Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(home);
-			string host = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "OUTLOOK.exe");
-			StartTests.run(host, home);
-			// Outlook's end: OnDisconnection wrote its line last and closed the log
-			Assert.EndsWith("AgentOutlook is disconnecting", File.ReadAllLines(Path.Combine(home, "install", "obrorex.log")).Last());
-			using(SqliteConnection db = new SqliteConnection("Data Source=" + Path.Combine(home, "install", "obrorex.mdb")))
-			{
-				db.Open();
-				new SqliteCommand("insert into License (numContacts, RVLicenseKey, RVLicenseVersion) values ('200', 'not-a-key', '1.0')", db).ExecuteNonQuery();
-			}
-			string list = Path.Combine(home, "rvcusts.txt");
+			string list = Path.Combine(AddIn.installRoot(), "rvcusts-mailtests.txt");
 			File.WriteAllText(list, "Vic:Importer:Acme Realty:vic@acme.example:555-0401\nbad line\nWyn:Importer:Acme Realty:wyn@acme.example:555-0402\n");
 			TcpListener server = VendorServer.Program.start(list, 0);
+			// as a user's run sets http_proxy for the host: Mono makes its default proxy of it
 			Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + ((IPEndPoint)server.LocalEndpoint).Port + "/");
-			string output;
+			WebRequest.DefaultWebProxy = WebRequest.GetSystemWebProxy();
 			try
 			{
-				string sort = "<cmd name=\"sort\"><param type=\"string\" name=\"sortType\" value=\"others\"/><param type=\"string\" name=\"col\" value=\"name\"/>"
-					+ "<param type=\"bool\" name=\"asc\" value=\"true\"/></cmd>";
-				output = StartTests.run(host, home, "<cmd name=\"aoImport\"></cmd>", "<cmd name=\"aoImport\"></cmd>", sort);
+				AddIn.exec("aoImport");
+				AddIn.exec("aoImport");
 			}
 			finally
 			{
 				Environment.SetEnvironmentVariable("http_proxy", null);
+				WebRequest.DefaultWebProxy = WebRequest.GetSystemWebProxy();
 				server.Stop();
 			}
-			Assert.Equal(1, Regex.Matches(output, "Importer, Vic</a></td><td class=statusCol>AgentOutlook</td>").Count);
-			Assert.Equal(1, Regex.Matches(output, "Importer, Wyn").Count);
-			Assert.Contains("555-0401", output);
+			Outlook.Items vic = Services.getInstance().getContactsFolder().Items.Restrict("[FirstName] = \"Vic\" AND [LastName] = \"Importer\"");
+			Assert.Equal(1, vic.Count);
+			Contact c = new Contact((Outlook.ContactItem)vic.GetFirst());
+			Assert.Equal(new[] { "AgentOutlook", "vic@acme.example", "555-0401", "Acme Realty" },
+				new[] { "RVCONTACTTYPE", "RVCONTACTEMAIL1", "RVCONTACTWORKPHONE", "RVOtherOffice" }.Select(p => c.getProperty(p)));
+			Assert.Equal(1, Services.getInstance().getContactsFolder().Items.Restrict("[FirstName] = \"Wyn\" AND [LastName] = \"Importer\"").Count);
+		}
+
+		[Fact]
+		public void supportEmailIsShownWithTheLogsAndOutlooksEndClosesTheLog()
+		{
+			// in a host of its own (the support mail starts the log files anew) on a screen of its own (on this one it would
+			// wait on the clipboard this test process holds)
+			string home = Path.Combine(Path.GetTempPath(), "ao-mail-" + Guid.NewGuid().ToString("N"));
+			ProcessStartInfo psi = new ProcessStartInfo("xvfb-run", "-a mono \"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "OUTLOOK.exe") + "\"");
+			psi.UseShellExecute = false;
+			psi.RedirectStandardInput = true;
+			psi.RedirectStandardOutput = true;
+			psi.EnvironmentVariables["AO_HOME"] = home;
+			psi.EnvironmentVariables["MONO_REGISTRY_PATH"] = Path.Combine(home, "registry");
+			using(Process p = Process.Start(psi))
+			{
+				p.StandardInput.WriteLine("<cmd name=\"clearNewContactStatus\"></cmd>");	// a command: a line in the usage log
+				p.StandardInput.WriteLine("<cmd name=\"supportEmail\"></cmd>");
+				p.StandardInput.Close();	// end of input: Outlook shuts down
+				string output = p.StandardOutput.ReadToEnd();
+				Assert.True(p.WaitForExit(60000));
+				Assert.Equal(0, p.ExitCode);
+				Assert.Matches(@"\[Outlook\] Message window:\s+To: support@vendor.example\s+Subject: AgentOutlook Support Request\s+Attachments: error.log, usage.log", output);
+			}
+			// OnDisconnection wrote its line last and closed the log
+			Assert.EndsWith("AgentOutlook is disconnecting", File.ReadAllLines(Path.Combine(home, "install", "obrorex.log")).Last());
 		}
 	}
 }
