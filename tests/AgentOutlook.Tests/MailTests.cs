@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Diagnostics;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -210,25 +209,13 @@ namespace AgentOutlook.Tests
 		[Fact]
 		public void supportEmailIsShownWithTheLogsAndOutlooksEndClosesTheLog()
 		{
-			// in a host of its own (the support mail starts the log files anew) on a screen of its own (on this one it would
-			// wait on the clipboard this test process holds)
+			// in a host of its own: the support mail starts the log files anew
 			string home = Path.Combine(Path.GetTempPath(), "ao-mail-" + Guid.NewGuid().ToString("N"));
-			ProcessStartInfo psi = new ProcessStartInfo("xvfb-run", "-a mono \"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "OUTLOOK.exe") + "\"");
-			psi.UseShellExecute = false;
-			psi.RedirectStandardInput = true;
-			psi.RedirectStandardOutput = true;
-			psi.EnvironmentVariables["AO_HOME"] = home;
-			psi.EnvironmentVariables["MONO_REGISTRY_PATH"] = Path.Combine(home, "registry");
-			using(Process p = Process.Start(psi))
-			{
-				p.StandardInput.WriteLine("<cmd name=\"clearNewContactStatus\"></cmd>");	// a command: a line in the usage log
-				p.StandardInput.WriteLine("<cmd name=\"supportEmail\"></cmd>");
-				p.StandardInput.Close();	// end of input: Outlook shuts down
-				string output = p.StandardOutput.ReadToEnd();
-				Assert.True(p.WaitForExit(60000));
-				Assert.Equal(0, p.ExitCode);
-				Assert.Matches(@"\[Outlook\] Message window:\s+To: support@vendor.example\s+Subject: AgentOutlook Support Request\s+Attachments: error.log, usage.log", output);
-			}
+			Directory.CreateDirectory(home);
+			string output = StartTests.run(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "OUTLOOK.exe"), home,
+				"<cmd name=\"clearNewContactStatus\"></cmd>",	// a command: a line in the usage log
+				"<cmd name=\"supportEmail\"></cmd>");	// then the end of input: Outlook shuts down
+			Assert.Matches(@"\[Outlook\] Message window:\s+To: support@vendor.example\s+Subject: AgentOutlook Support Request\s+Attachments: error.log, usage.log", output);
 			// OnDisconnection wrote its line last and closed the log
 			Assert.EndsWith("AgentOutlook is disconnecting", File.ReadAllLines(Path.Combine(home, "install", "obrorex.log")).Last());
 		}

@@ -19,10 +19,14 @@ namespace AgentOutlook.Tests
 			Assert.Contains("<table", AddIn.exec("sort", "sortType", "buyers", "col", "name", "asc", true));
 		}
 
-		/// <summary>Runs a program of the build as a user does (mono, with its own home and registry); what it printed.</summary>
+		/// <summary>
+		/// Runs a program of the build as a user does (mono, with its own home and registry, on a screen of its own: on
+		/// this one it would wait on the clipboard this test process holds); what it printed.
+		/// </summary>
 		internal static string run(string exe, string home, params string[] commands)
 		{
-			ProcessStartInfo psi = new ProcessStartInfo("mono", "\"" + exe + "\"");
+			// (| cat: the X server stays up until the host the launcher starts has ended too)
+			ProcessStartInfo psi = new ProcessStartInfo("xvfb-run", "-a sh -c 'mono \"" + exe + "\" | cat'");
 			psi.UseShellExecute = false;
 			psi.RedirectStandardInput = true;
 			psi.RedirectStandardOutput = true;
