@@ -7,21 +7,15 @@ using OutlookStandIn;
 namespace Redemption
 {
 	/// <summary>A safe wrapper around an Outlook mail.</summary>
-	public class SafeMailItem
+	public class SafeMailItem : SafeItem
 	{
-		IStoredItem item;
-		object outlookItem;
-
-		/// <summary>The Outlook item wrapped (a MailItem).</summary>
-		public object Item
+		/// <summary>Fields(tag): the property value, or null when the mail does not have it.</summary>
+		public object get_Fields(int propTag)
 		{
-			get { return outlookItem; }
-			set { item = MapiProps.AsItem(value); outlookItem = value; }
+			bool found;
+			object value = MapiProps.Get(SafeFields.Need(item), propTag, out found);
+			return found ? value : null;
 		}
-
-		public int GetIDsFromNames(string guid, object id) { return MapiProps.GetIDFromName(guid, id); }
-		public object get_Fields(int propTag) { return SafeFields.Get(item, propTag); }
-		public void set_Fields(int propTag, object value) { MapiProps.Set(SafeFields.Need(item), propTag, value); }
 
 		public SafeRecipients Recipients { get { return new SafeRecipients(SafeFields.Need(item).Data); } }
 		public Attachments Attachments { get { return new Attachments(SafeFields.Need(item).Data); } }
@@ -47,21 +41,8 @@ namespace Redemption
 	}
 
 	/// <summary>A safe wrapper around an Outlook contact.</summary>
-	public class SafeContactItem
+	public class SafeContactItem : SafeItem
 	{
-		IStoredItem item;
-		object outlookItem;
-
-		/// <summary>The Outlook item wrapped (a ContactItem).</summary>
-		public object Item
-		{
-			get { return outlookItem; }
-			set { item = MapiProps.AsItem(value); outlookItem = value; }
-		}
-
-		public int GetIDsFromNames(string guid, object id) { return MapiProps.GetIDFromName(guid, id); }
-		public object get_Fields(int propTag) { return SafeFields.Get(item, propTag); }
-		public void set_Fields(int propTag, object value) { MapiProps.Set(SafeFields.Need(item), propTag, value); }
 
 		public string Email1Address { get { return Prop("Email1Address"); } }
 		public string Email1AddressType { get { return Prop("Email1AddressType"); } }
@@ -81,21 +62,8 @@ namespace Redemption
 	}
 
 	/// <summary>A safe wrapper around an Outlook appointment (the code also hands it tasks).</summary>
-	public class SafeAppointmentItem
+	public class SafeAppointmentItem : SafeItem
 	{
-		IStoredItem item;
-		object outlookItem;
-
-		/// <summary>The Outlook item wrapped (an AppointmentItem or a TaskItem).</summary>
-		public object Item
-		{
-			get { return outlookItem; }
-			set { item = MapiProps.AsItem(value); outlookItem = value; }
-		}
-
-		public int GetIDsFromNames(string guid, object id) { return MapiProps.GetIDFromName(guid, id); }
-		public object get_Fields(int propTag) { return SafeFields.Get(item, propTag); }
-		public void set_Fields(int propTag, object value) { MapiProps.Set(SafeFields.Need(item), propTag, value); }
 
 		/// <summary>The plain-text body of the item ("" when it has none).</summary>
 		public string Body
@@ -109,7 +77,22 @@ namespace Redemption
 	{
 	}
 
-	/// <summary>What the Safe*Item classes share.</summary>
+	/// <summary>What the Safe*Item classes share: the Outlook item they wrap and its named properties.</summary>
+	public abstract class SafeItem
+	{
+		internal IStoredItem item;
+		object outlookItem;
+
+		/// <summary>The Outlook item wrapped.</summary>
+		public object Item
+		{
+			get { return outlookItem; }
+			set { item = MapiProps.AsItem(value); outlookItem = value; }
+		}
+
+		public int GetIDsFromNames(string guid, object id) { return MapiProps.GetIDFromName(guid, id); }
+	}
+
 	static class SafeFields
 	{
 		public static IStoredItem Need(IStoredItem item)
@@ -117,14 +100,6 @@ namespace Redemption
 			if (item == null)
 				throw new InvalidOperationException("Item is not set");
 			return item;
-		}
-
-		/// <summary>Fields(tag): the property value, or null when the item does not have it.</summary>
-		public static object Get(IStoredItem item, int propTag)
-		{
-			bool found;
-			object value = MapiProps.Get(Need(item), propTag, out found);
-			return found ? value : null;
 		}
 	}
 }
