@@ -26,12 +26,9 @@ namespace Microsoft.Office.Interop.Outlook
 
 		/// <summary>Outlook 2003.</summary>
 		public string Version { get { return "11.0.0.8169"; } }
-		public string Name { get { return "Outlook"; } }
 		public NameSpace Session { get { return mapi; } }
 		public Inspectors Inspectors { get { return inspectors; } }
 		public COMAddIns COMAddIns { get { return addIns; } }
-		/// <summary>Set once Quit() was called (the host then shuts down).</summary>
-		public bool HasQuit { get; private set; }
 
 		/// <summary>The MAPI namespace (the only one Outlook has).</summary>
 		public NameSpace GetNamespace(string Type)
@@ -54,15 +51,12 @@ namespace Microsoft.Office.Interop.Outlook
 		/// <summary>Closes Outlook's windows and marks the application as quitting.</summary>
 		public void Quit()
 		{
-			HasQuit = true;
 			while (inspectors.Count > 0)
 				inspectors.Item(1).Close(OlInspectorClose.olDiscard);
 		}
 
 		/// <summary>Fires when a mail is sent (MailItem.Send), before it leaves; Cancel keeps it.</summary>
 		public event ApplicationEvents_11_ItemSendEventHandler ItemSend;
-		/// <summary>Fires when mail arrives in the Inbox (Session.Deliver), with the new entry ids.</summary>
-		public event ApplicationEvents_11_NewMailExEventHandler NewMailEx;
 
 		internal void FireItemSend(object item, ref bool cancel)
 		{
@@ -70,19 +64,11 @@ namespace Microsoft.Office.Interop.Outlook
 			OutlookStandIn.Session.Raise(ItemSend, "ItemSend", args);
 			cancel = (bool)args[1];
 		}
-
-		internal void FireNewMailEx(string entryIds)
-		{
-			OutlookStandIn.Session.Raise(NewMailEx, "NewMailEx", entryIds);
-		}
 	}
 
 	public class NameSpace
 	{
 		internal NameSpace() { }
-
-		public string Type { get { return "MAPI"; } }
-		public Application Application { get { return OutlookStandIn.Session.Application; } }
 
 		/// <summary>The top folders of the stores of the profile (the default store first).</summary>
 		public Folders Folders { get { return new Folders(null); } }
@@ -195,8 +181,6 @@ namespace Microsoft.Office.Interop.Outlook
 
 		internal Panes() { }
 
-		public int Count { get { return 1; } }
-
 		public object Item(object Index)
 		{
 			if (string.Equals(Convert.ToString(Index), "OutlookBar", StringComparison.OrdinalIgnoreCase) || Convert.ToString(Index) == "1")
@@ -209,8 +193,6 @@ namespace Microsoft.Office.Interop.Outlook
 	{
 		internal OutlookBarPane() { }
 
-		public string Name { get { return "OutlookBar"; } }
-		public bool Visible { get; set; } = true;
 		public OutlookBarStorage Contents { get { return new OutlookBarStorage(); } }
 	}
 

@@ -20,21 +20,15 @@ namespace Microsoft.Office.Interop.Outlook
 			this.data = data;
 		}
 
-		public string Name { get { return data.Name; } set { data.Name = value; Session.WriteTree(data.Store); } }
+		public string Name { get { return data.Name; } }
 		public string EntryID { get { return data.EntryID; } }
 		public string StoreID { get { return data.Store.StoreID; } }
 		public Folders Folders { get { return new Folders(data); } }
 		/// <summary>The folder's items (a new Items each time, following the folder's content).</summary>
 		public Items Items { get { return new Items(this, null); } }
-		public OlItemType DefaultItemType { get { return (OlItemType)data.ItemType; } }
-		/// <summary>The parent folder, or the NameSpace for the top folder of a store.</summary>
-		public object Parent
-		{
-			get { return data.Parent != null ? (object)Session.Wrap(data.Parent) : Session.Application.GetNamespace("MAPI"); }
-		}
 		public string FolderPath { get { return (data.Parent == null ? "\\" : Session.Wrap(data.Parent).FolderPath) + "\\" + data.Name; } }
-		public bool WebViewOn { get { return data.WebViewOn; } set { data.WebViewOn = value; Session.WriteTree(data.Store); } }
-		public string WebViewURL { get { return data.WebViewURL; } set { data.WebViewURL = value; Session.WriteTree(data.Store); } }
+		public bool WebViewOn { set { data.WebViewOn = value; Session.WriteTree(data.Store); } }
+		public string WebViewURL { set { data.WebViewURL = value; Session.WriteTree(data.Store); } }
 
 		public override string ToString() { return data.Name; }
 	}
@@ -72,29 +66,6 @@ namespace Microsoft.Office.Interop.Outlook
 		{
 			List<FolderData> list = List;
 			return i >= 0 && i < list.Count ? Session.Wrap(list[i]) : null;
-		}
-
-		/// <summary>Makes a sub-folder; Type is an OlDefaultFolders value saying what items it holds (default: as its parent).</summary>
-		public MAPIFolder Add(string Name, object Type = null)
-		{
-			if (parent == null)
-				throw new COMException("Stores are added with NameSpace.AddStore.");
-			if (parent.Folders.Any(d => string.Equals(d.Name, Name, StringComparison.OrdinalIgnoreCase)))
-				throw new COMException("Cannot create the folder: a folder named " + Name + " already exists.");
-			OlItemType type = (OlItemType)parent.ItemType;
-			if (Type != null && !(Type is Missing))
-			{
-				switch ((OlDefaultFolders)Convert.ToInt32(Type))
-				{
-					case OlDefaultFolders.olFolderCalendar: type = OlItemType.olAppointmentItem; break;
-					case OlDefaultFolders.olFolderContacts: type = OlItemType.olContactItem; break;
-					case OlDefaultFolders.olFolderTasks: type = OlItemType.olTaskItem; break;
-					default: type = OlItemType.olMailItem; break;
-				}
-			}
-			FolderData f = Session.NewFolder(parent, Name, type, 0);
-			Session.WriteTree(parent.Store);
-			return Session.Wrap(f);
 		}
 	}
 
@@ -145,8 +116,6 @@ namespace Microsoft.Office.Interop.Outlook
 					Order();
 			}
 		}
-
-		public MAPIFolder Parent { get { return folder; } }
 
 		public int Count { get { Sync(); return list.Count; } }
 

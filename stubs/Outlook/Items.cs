@@ -30,7 +30,6 @@ namespace OutlookStandIn
 		public Microsoft.Office.Interop.Outlook.MAPIFolder Folder { get { return Session.Wrap(Session.LocationOf(data)); } }
 
 		public string EntryID { get { return data.EntryID; } }
-		public string MessageClass { get { return data.MessageClass; } set { data.MessageClass = value; } }
 		/// <summary>The folder of the item (for an unsaved item, the folder it will be saved in).</summary>
 		public object Parent { get { return Session.Wrap(Session.LocationOf(data) ?? pending); } }
 		public string Subject { get { return Text("Subject"); } set { Put("Subject", value); } }
@@ -206,38 +205,22 @@ namespace Microsoft.Office.Interop.Outlook
 
 		public string FirstName { get { return Text("FirstName"); } set { Put("FirstName", value); Names(); } }
 		public string LastName { get { return Text("LastName"); } set { Put("LastName", value); Names(); } }
-		/// <summary>"First Last"; setting it splits it into FirstName and LastName.</summary>
 		public string FullName
 		{
 			get { return Text("FullName"); }
-			set
-			{
-				string s = (value ?? "").Trim();
-				int sp = s.IndexOf(' ');
-				Put("FirstName", sp < 0 ? s : s.Substring(0, sp));
-				Put("LastName", sp < 0 ? null : s.Substring(sp + 1).Trim());
-				Names();
-			}
 		}
-		public string FileAs { get { return Text("FileAs"); } }
 		public string CompanyName { get { return Text("CompanyName"); } set { Put("CompanyName", value); } }
 		public string CustomerID { get { return Text("CustomerID"); } set { Put("CustomerID", value); } }
 		public string GovernmentIDNumber { get { return Text("GovernmentIDNumber"); } set { Put("GovernmentIDNumber", value); } }
 		public string Hobby { get { return Text("Hobby"); } set { Put("Hobby", value); } }
 		public string Profession { get { return Text("Profession"); } set { Put("Profession", value); } }
-		public string JobTitle { get { return Text("JobTitle"); } set { Put("JobTitle", value); } }
+		public string JobTitle { get { return Text("JobTitle"); } }
 		public string WebPage { get { return Text("WebPage"); } set { Put("WebPage", value); } }
 		public DateTime Birthday { get { return Date("Birthday"); } set { Put("Birthday", value); } }
 
 		public string Email1Address { get { return Text("Email1Address"); } set { Email(1, value); } }
 		public string Email2Address { get { return Text("Email2Address"); } set { Email(2, value); } }
 		public string Email3Address { get { return Text("Email3Address"); } set { Email(3, value); } }
-		public string Email1AddressType { get { return Text("Email1AddressType"); } }
-		public string Email2AddressType { get { return Text("Email2AddressType"); } }
-		public string Email3AddressType { get { return Text("Email3AddressType"); } }
-		public string Email1DisplayName { get { return Text("Email1DisplayName"); } }
-		public string Email2DisplayName { get { return Text("Email2DisplayName"); } }
-		public string Email3DisplayName { get { return Text("Email3DisplayName"); } }
 
 		public string HomeTelephoneNumber { get { return Text("HomeTelephoneNumber"); } set { Put("HomeTelephoneNumber", value); } }
 		public string BusinessTelephoneNumber { get { return Text("BusinessTelephoneNumber"); } set { Put("BusinessTelephoneNumber", value); } }
@@ -364,16 +347,14 @@ namespace Microsoft.Office.Interop.Outlook
 
 		/// <summary>The display names of the To recipients ("a; b"); setting it replaces them ("Name &lt;addr&gt;" or "addr", ';'-separated).</summary>
 		public string To { get { return Recipients(1); } set { SetRecipients(1, value); } }
-		public string CC { get { return Recipients(2); } set { SetRecipients(2, value); } }
+		public string CC { get { return Recipients(2); } }
 		public string BCC { get { return Recipients(3); } set { SetRecipients(3, value); } }
 		public string SenderName { get { return Text("SenderName"); } }
 		public string SenderEmailAddress { get { return Text("SenderEmailAddress"); } }
 		public DateTime ReceivedTime { get { return Date("ReceivedTime"); } }
-		public DateTime SentOn { get { return Date("SentOn"); } }
-		public bool Sent { get { return Flag("Sent"); } }
-		public bool UnRead { get { return Flag("UnRead"); } set { Put("UnRead", value); } }
-		public OlImportance Importance { get { return (OlImportance)Number("Importance", 1); } set { Put("Importance", (int)value); } }
-		public OlFlagStatus FlagStatus { get { return (OlFlagStatus)Number("FlagStatus", 0); } set { Put("FlagStatus", (int)value); } }
+		public bool UnRead { set { Put("UnRead", value); } }
+		public OlImportance Importance { get { return (OlImportance)Number("Importance", 1); } }
+		public OlFlagStatus FlagStatus { get { return (OlFlagStatus)Number("FlagStatus", 0); } }
 		public bool DeleteAfterSubmit { get { return Flag("DeleteAfterSubmit"); } set { Put("DeleteAfterSubmit", value); } }
 		/// <summary>The folder a sent copy goes to (Sent Items unless set).</summary>
 		public MAPIFolder SaveSentMessageFolder
@@ -492,10 +473,9 @@ namespace Microsoft.Office.Interop.Outlook
 		/// <summary>Setting Start keeps the duration (End moves with it).</summary>
 		public DateTime Start { get { return Date("Start"); } set { Times(value, value.AddMinutes(Duration)); } }
 		public DateTime End { get { return Date("End"); } set { Times(Start, value); } }
-		public int Duration { get { return Number("Duration", 0); } set { Times(Start, Start.AddMinutes(value)); } }
+		public int Duration { get { return Number("Duration", 0); } }
 		public bool AllDayEvent
 		{
-			get { return Flag("AllDayEvent"); }
 			set
 			{
 				Put("AllDayEvent", value);
@@ -503,9 +483,9 @@ namespace Microsoft.Office.Interop.Outlook
 					Times(Start.Date, End.Date > Start.Date ? End.Date : Start.Date.AddDays(1));
 			}
 		}
-		public OlBusyStatus BusyStatus { get { return (OlBusyStatus)Number("BusyStatus", 2); } set { Put("BusyStatus", (int)value); } }
+		public OlBusyStatus BusyStatus { set { Put("BusyStatus", (int)value); } }
 		public string Location { get { return Text("Location"); } set { Put("Location", value); } }
-		public string ConferenceServerPassword { get { return Text("ConferenceServerPassword"); } set { Put("ConferenceServerPassword", value); } }
+		public string ConferenceServerPassword { set { Put("ConferenceServerPassword", value); } }
 		public bool ReminderSet { get { return Flag("ReminderSet"); } set { Put("ReminderSet", value); } }
 		public int ReminderMinutesBeforeStart { get { return Number("ReminderMinutesBeforeStart", 15); } set { Put("ReminderMinutesBeforeStart", value); Times(Start, End); } }
 
@@ -606,8 +586,6 @@ namespace Microsoft.Office.Interop.Outlook
 			this.name = name;
 		}
 
-		public string Name { get { return name; } }
-
 		/// <summary>The type, as the stored value shows it.</summary>
 		public OlUserPropertyType Type
 		{
@@ -648,7 +626,7 @@ namespace Microsoft.Office.Interop.Outlook
 			{
 				case OlUserPropertyType.olYesNo: return false;
 				case OlUserPropertyType.olDateTime: return StoredItem.None;
-				case OlUserPropertyType.olText: case OlUserPropertyType.olKeywords: return "";
+				case OlUserPropertyType.olText: return "";
 				default: return 0.0;
 			}
 		}

@@ -10,9 +10,9 @@ using System.Runtime.InteropServices;
 
 namespace Microsoft.Office.Core
 {
-	public enum MsoControlType { msoControlCustom = 0, msoControlButton = 1, msoControlEdit = 2, msoControlDropdown = 3, msoControlComboBox = 4, msoControlPopup = 10 }
-	public enum MsoButtonStyle { msoButtonAutomatic = 0, msoButtonIcon = 1, msoButtonCaption = 2, msoButtonIconAndCaption = 3 }
-	public enum MsoBarPosition { msoBarLeft = 0, msoBarTop = 1, msoBarRight = 2, msoBarBottom = 3, msoBarFloating = 4, msoBarPopup = 5, msoBarMenuBar = 6 }
+	public enum MsoControlType { msoControlButton = 1, msoControlEdit = 2, msoControlDropdown = 3, msoControlComboBox = 4 }
+	public enum MsoButtonStyle { msoButtonIconAndCaption = 3 }
+	public enum MsoBarPosition { msoBarTop = 1, msoBarFloating = 4, msoBarMenuBar = 6 }
 
 	public delegate void _CommandBarButtonEvents_ClickEventHandler(CommandBarButton Ctrl, ref bool CancelDefault);
 
@@ -62,7 +62,6 @@ namespace Microsoft.Office.Core
 			return bar;
 		}
 
-		internal int IndexOf(CommandBar bar) { return bars.IndexOf(bar) + 1; }
 		internal void Remove(CommandBar bar) { bars.Remove(bar); }
 	}
 
@@ -74,20 +73,14 @@ namespace Microsoft.Office.Core
 		{
 			this.owner = owner;
 			Name = name;
-			Position = position;
 			BuiltIn = builtIn;
 			Visible = builtIn;
-			Enabled = true;
 			Controls = new CommandBarControls(this);
 		}
 
 		public string Name { get; set; }
-		public string NameLocal { get { return Name; } }
 		public bool Visible { get; set; }
-		public bool Enabled { get; set; }
-		public MsoBarPosition Position { get; set; }
 		public bool BuiltIn { get; private set; }
-		public int Index { get { return owner.IndexOf(this); } }
 		public CommandBarControls Controls { get; private set; }
 		/// <summary>The window (Explorer or Inspector) the bar belongs to.</summary>
 		public object Parent { get { return owner.Parent; } }
@@ -110,7 +103,6 @@ namespace Microsoft.Office.Core
 			this.bar = bar;
 		}
 
-		public int Count { get { return list.Count; } }
 		public CommandBar Parent { get { return bar; } }
 
 		/// <summary>By 1-based position, or by caption.</summary>
@@ -141,15 +133,10 @@ namespace Microsoft.Office.Core
 			}
 			c.owner = this;
 			c.Type = type;
-			c.Id = Arg.Given(Id) ? Convert.ToInt32(Id) : 1;
-			c.Parameter = Arg.Given(Parameter) ? Parameter.ToString() : null;
 			int at = Arg.Given(Before) ? Math.Max(0, Math.Min(list.Count, Convert.ToInt32(Before) - 1)) : list.Count;
 			list.Insert(at, c);
 			return c;
 		}
-
-		internal int IndexOf(CommandBarControl c) { return list.IndexOf(c) + 1; }
-		internal void Remove(CommandBarControl c) { list.Remove(c); }
 
 		public IEnumerator GetEnumerator() { return list.ToList().GetEnumerator(); }
 	}
@@ -166,26 +153,15 @@ namespace Microsoft.Office.Core
 		}
 
 		public MsoControlType Type { get; internal set; }
-		public int Id { get; internal set; }
-		public string Parameter { get; set; }
 		public string Caption { get; set; }
-		public string Tag { get; set; }
 		public string TooltipText { get; set; }
-		public string OnAction { get; set; }
 		public bool Visible { get; set; }
 		public bool Enabled { get; set; }
-		public bool BeginGroup { get; set; }
 		public int Width { get; set; }
-		public int Index { get { return owner.IndexOf(this); } }
 		/// <summary>The bar the control is on.</summary>
 		public CommandBar Parent { get { return owner.Parent; } }
 		/// <summary>The number of entries a user sees in the control (the list of a drop-down).</summary>
 		public virtual int accChildCount { get { return 0; } }
-
-		public void Delete(object Temporary = null)
-		{
-			owner.Remove(this);
-		}
 
 		/// <summary>What a user's click does (a button fires Click).</summary>
 		public virtual void Execute() { }
@@ -196,14 +172,10 @@ namespace Microsoft.Office.Core
 		internal CommandBarButton() { }
 
 		public MsoButtonStyle Style { get; set; }
-		public int FaceId { get; set; }
-		/// <summary>Set by PasteFace (the stand-in keeps no picture).</summary>
-		public bool HasFace { get; private set; }
 
 		/// <summary>Takes the button's picture from the clipboard (the stand-in only notes it).</summary>
 		public void PasteFace()
 		{
-			HasFace = true;
 		}
 
 		public event _CommandBarButtonEvents_ClickEventHandler Click;
@@ -225,13 +197,9 @@ namespace Microsoft.Office.Core
 		internal CommandBarComboBox()
 		{
 			Width = 100;
-			DropDownLines = 8;
 		}
 
-		public int ListCount { get { return items.Count; } }
 		public override int accChildCount { get { return items.Count; } }
-		public int DropDownLines { get; set; }
-		public int DropDownWidth { get; set; }
 
 		/// <summary>The 1-based position of the chosen entry (0: none).</summary>
 		public int ListIndex
@@ -291,8 +259,6 @@ namespace Microsoft.Office.Core
 			this.list = list;
 		}
 
-		public int Count { get { return list.Count; } }
-
 		/// <summary>By 1-based position or by ProgId.</summary>
 		public COMAddIn Item(object Index)
 		{
@@ -309,14 +275,9 @@ namespace Microsoft.Office.Core
 		internal COMAddIn(string progId, string description, bool connect)
 		{
 			ProgId = progId;
-			Description = description;
-			Connect = connect;
 		}
 
 		public string ProgId { get; private set; }
-		public string Description { get; set; }
-		/// <summary>Whether the add-in is loaded (recorded; the host loads it).</summary>
-		public bool Connect { get; set; }
 		/// <summary>The object the add-in offers to other programs.</summary>
 		public object Object { get; set; }
 	}
@@ -324,8 +285,8 @@ namespace Microsoft.Office.Core
 
 namespace Extensibility
 {
-	public enum ext_ConnectMode { ext_cm_AfterStartup = 0, ext_cm_Startup = 1, ext_cm_External = 2, ext_cm_CommandLine = 3 }
-	public enum ext_DisconnectMode { ext_dm_HostShutdown = 0, ext_dm_UserClosed = 1 }
+	public enum ext_ConnectMode { ext_cm_Startup = 1 }
+	public enum ext_DisconnectMode { ext_dm_HostShutdown = 0 }
 
 	/// <summary>The interface an Office COM add-in implements; the host calls it.</summary>
 	public interface IDTExtensibility2

@@ -51,8 +51,6 @@ namespace OutlookStandIn
 	public interface IStoredItem
 	{
 		PropertyData Data { get; }
-		/// <summary>The folder the item is in (null while it is unsaved and has no folder).</summary>
-		Microsoft.Office.Interop.Outlook.MAPIFolder Folder { get; }
 		/// <summary>Writes the item to its folder's store (as Save() does).</summary>
 		void Save();
 	}
@@ -163,8 +161,8 @@ namespace OutlookStandIn
 		public static IList<string> StorePaths { get { return stores.Select(s => s.Path).ToList(); } }
 
 		/// <summary>The profile's user (the sender of the mails sent); kept in the profile.</summary>
-		public static string UserName { get { return userName; } set { userName = value; WriteProfile(); } }
-		public static string UserAddress { get { return userAddress; } set { userAddress = value; WriteProfile(); } }
+		public static string UserName { get { return userName; } }
+		public static string UserAddress { get { return userAddress; } }
 
 		/// <summary>
 		/// Starts Outlook with the profile kept in profileDirectory: opens the default store (Outlook.pst, made with
@@ -253,7 +251,7 @@ namespace OutlookStandIn
 
 		/// <summary>
 		/// A mail arrives: it is put in the default Inbox (unread, received now, from the sender given), the
-		/// Inbox's ItemAdd and Application.NewMailEx fire. Returns the new mail.
+		/// Inbox's ItemAdd fires. Returns the new mail.
 		/// </summary>
 		public static Outlook.MailItem Deliver(string senderName, string senderAddress, string to, string subject, string body, params AttachmentData[] attachments)
 		{
@@ -271,7 +269,6 @@ namespace OutlookStandIn
 			if (attachments != null)
 				mail.Data.Attachments.AddRange(attachments);
 			mail.Save();
-			application.FireNewMailEx(mail.EntryID);
 			return mail;
 		}
 

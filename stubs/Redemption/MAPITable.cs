@@ -23,7 +23,7 @@ namespace Redemption
 
 	public enum PropsRelop
 	{
-		RELOP_LT = 0, RELOP_LE = 1, RELOP_GT = 2, RELOP_GE = 3, RELOP_EQ = 4, RELOP_NE = 5
+		RELOP_LT = 0, RELOP_LE = 1, RELOP_GT = 2, RELOP_GE = 3, RELOP_EQ = 4
 	}
 
 	public enum MAPITYPE
@@ -415,7 +415,6 @@ namespace Redemption
 			case PropsRelop.RELOP_GT: return c > 0;
 			case PropsRelop.RELOP_GE: return c >= 0;
 			case PropsRelop.RELOP_EQ: return c == 0;
-			case PropsRelop.RELOP_NE: return c != 0;
 			}
 			return false;
 		}

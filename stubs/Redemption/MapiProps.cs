@@ -132,29 +132,6 @@ namespace Redemption
 			return ToType(value, type, out found);
 		}
 
-		/// <summary>Writes a property of an item (user properties and the built-in properties the tags map to).</summary>
-		public static void Set(IStoredItem item, int tag, object value)
-		{
-			int propId = (tag >> 16) & 0xFFFF;
-			if ((tag & 0xFFFF) == PT_SYSTIME && value is DateTime && ((DateTime)value).Kind != DateTimeKind.Local)
-				value = DateTime.SpecifyKind((DateTime)value, DateTimeKind.Utc).ToLocalTime();	// MAPI times are UTC
-			NamedProp np = FindNamed(propId);
-			string name = null;
-			if (np != null && np.Guid == PS_PUBLIC_STRINGS && np.Name != null) {
-				item.Data.UserProps[np.Name] = value;
-				return;
-			}
-			if (np != null && np.Name == null)
-				builtinNamed.TryGetValue(np.Guid + "#" + np.Lid.ToString("X4"), out name);
-			else if (np == null && propId != 0x0FFF)
-				fixedProps.TryGetValue(propId, out name);
-			if (name == null)
-				throw new NotSupportedException("property tag 0x" + tag.ToString("X8") + " cannot be written here");
-			if (name == "DueDate" && !(item is Ol.TaskItem))
-				name = "End";
-			item.Data.Props[name] = value;
-		}
-
 		static bool BuiltinNamed(IStoredItem item, string key, out object value)
 		{
 			value = null;
