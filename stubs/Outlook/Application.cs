@@ -64,6 +64,14 @@ namespace Microsoft.Office.Interop.Outlook
 			OutlookStandIn.Session.Raise(ItemSend, "ItemSend", args);
 			cancel = (bool)args[1];
 		}
+
+		/// <summary>Fires when mail arrives (Session.Deliver), with the EntryIDs of the received items, comma-separated.</summary>
+		public event ApplicationEvents_11_NewMailExEventHandler NewMailEx;
+
+		internal void FireNewMailEx(string entryIDCollection)
+		{
+			OutlookStandIn.Session.Raise(NewMailEx, "NewMailEx", entryIDCollection);
+		}
 	}
 
 	public class NameSpace

@@ -37,4 +37,5 @@ namespace Microsoft.Office.Interop.Outlook
 	public delegate void ExplorerEvents_FolderSwitchEventHandler();
 	public delegate void InspectorsEvents_NewInspectorEventHandler(Inspector Inspector);
 	public delegate void ApplicationEvents_11_ItemSendEventHandler(object Item, ref bool Cancel);
+	public delegate void ApplicationEvents_11_NewMailExEventHandler(string EntryIDCollection);
 }

@@ -251,7 +251,7 @@ namespace OutlookStandIn
 
 		/// <summary>
 		/// A mail arrives: it is put in the default Inbox (unread, received now, from the sender given), the
-		/// Inbox's ItemAdd fires. Returns the new mail.
+		/// Inbox's ItemAdd fires, then the Application's NewMailEx with its EntryID. Returns the new mail.
 		/// </summary>
 		public static Outlook.MailItem Deliver(string senderName, string senderAddress, string to, string subject, string body, params AttachmentData[] attachments)
 		{
@@ -269,6 +269,8 @@ namespace OutlookStandIn
 			if (attachments != null)
 				mail.Data.Attachments.AddRange(attachments);
 			mail.Save();
+			if (application != null)
+				application.FireNewMailEx(mail.EntryID);
 			return mail;
 		}
 

@@ -133,6 +133,8 @@ namespace AgentOutlook.Tests
 			int shown = AddIn.dialogs.ToString().Length;
 			AddIn.exec("findEmails", "contactId", c.getProperty("RVCONTACTENTRYID"));	// the stand-in's user picks the Inbox
 			Assert.Contains("mailtests earlier from fay", emailLog(c));
+			// logged once: the add-in's own copy of the mail is not taken for newly arrived mail
+			Assert.Equal(1L, Convert.ToInt64(ExternalData.getInstance().query("select count(*) from ContactEmails where Subject='mailtests earlier from fay'").Tables[0].Rows[0][0]));
 			// the worker's own message box; wait till it is gone (two modal loops at once upset Mono's Windows Forms)
 			for(int i = 0; i < 100 && !AddIn.dialogs.ToString().Substring(shown).Contains("email(s) were found and added to the EmailLog"); i++)
 			{

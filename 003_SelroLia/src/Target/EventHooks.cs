@@ -23,7 +23,6 @@ namespace SelroLia {
         private Outlook.Application _outlook;
         Outlook.Items _sentMailItems;
         Outlook.Items _contactItems;
-        Outlook.Items _inboxItems;
         private bool _deleteFromSent;
         private Redemption.MAPIUtils _mapiUtils;
         Outlook.Inspectors _inspectors;
@@ -64,12 +63,13 @@ namespace SelroLia {
             _contactsItemsAddHandler = new Outlook.ItemsEvents_ItemAddEventHandler(newContact);
             _contactItems.ItemAdd += _contactsItemsAddHandler;
 
-            _inboxItems = serv.getDefaultInboxFolder().Items;
-            // newMail takes the mail as a Redemption SafeMailItem (RedemptionMailItemWrapper)
-            _inboxItems.ItemAdd += delegate(object item) {
-                Redemption.SafeMailItem smi = new Redemption.SafeMailItemClass();
-                smi.Item = item;
-                newMail(smi);
+            // newMail takes each received mail as a Redemption SafeMailItem (RedemptionMailItemWrapper)
+            _outlook.NewMailEx += delegate(string entryIDs) {
+                foreach (string id in entryIDs.Split(',')) {
+                    Redemption.SafeMailItem smi = new Redemption.SafeMailItemClass();
+                    smi.Item = serv.getMapi().GetItemFromID(id, Missing.Value);
+                    newMail(smi);
+                }
             };
 
             _currentExplorer = _outlook.ActiveExplorer();
