@@ -73,7 +73,7 @@ using Microsoft.Win32;
 			startInfo.FileName = outlookPath;
 
 
-		    RegistryKey key = Registry.LocalMachine.OpenSubKey(@"Software\Obrorex", true);
+		    RegistryKey key = Registry.LocalMachine.OpenSubKey(@"Software\Obrorex", false);
             string pst = key != null ? Convert.ToString(key.GetValue("pstInstalled")) : null;
             if (pst != null && pst.Equals("Yes"))
             {
