@@ -1083,6 +1083,7 @@ namespace Obrorex
                                     Outlook.ContactItem cItem = (Outlook.ContactItem)nSpace.GetItemFromID(realSubCol, _serv.getContactsFolderStoreId());
                                     Contact contact = new Contact(cItem);
                                     contact.setProperty("RVFollowUpId", "");
+                                    contact.save();
                                     deleted++;
                                 }
                                 break;
@@ -1685,15 +1686,17 @@ namespace Obrorex
                 {
                     if (curFolder.Name.Equals("AgentOutlook"))
                     {
-                        folders = curFolder.Folders;
+                        Outlook.Folders subFolders = curFolder.Folders;
 
-                        Outlook.MAPIFolder theFolder = folders.GetFirst();
+                        Outlook.MAPIFolder theFolder = subFolders.GetFirst();
+                        if (theFolder != null)
                         do
                         {
                             theFolder.WebViewOn = false;
                             ComObjects.release(theFolder);
                         }
-                        while ((theFolder = folders.GetNext()) != null);
+                        while ((theFolder = subFolders.GetNext()) != null);
+                        ComObjects.release(subFolders);
                         
                     }
                     ComObjects.release(curFolder);
