@@ -259,16 +259,20 @@ namespace Obrorex.Tests
 
    _contact.delete();
    _contact = null;
+   bool found = false;
    try
    {
     offer = new BuyerOffer(id, offerId);
     offer.getProperty("RVBOfferId");
-    Assert.Fail("Found the buyer's offer after the contact was deleted!");
+    found = true;
    }
    catch
    { /* supposed to happen */ }
+   if (found)
+    Assert.Fail("Found the buyer's offer after the contact was deleted!");
   }
 
+  [Test()]
   public void testBuyerOfferDeletes()
   {
    Connect connect = Connect.getInstance();
@@ -340,22 +344,27 @@ namespace Obrorex.Tests
    Assert.AreEqual(2, numDeleted, "Wrong number of offers deleted");
 
    // Make sure they're dead
+   bool found = false;
    try
    {
     offer = new BuyerOffer(id, offerId1);
     offer.getProperty("RVBOfferId");
-    Assert.Fail("Found the buyer's 1st offer after it was deleted!");
+    found = true;
    }
    catch
    { /* supposed to happen */ }
+   if (found)
+    Assert.Fail("Found the buyer's 1st offer after it was deleted!");
    try
    {
     offer = new BuyerOffer(id, offerId2);
     offer.getProperty("RVBOfferId");
-    Assert.Fail("Found the buyer's 2nd offer after it was deleted!");
+    found = true;
    }
    catch
    { /* supposed to happen */ }
+   if (found)
+    Assert.Fail("Found the buyer's 2nd offer after it was deleted!");
 
    _contact.delete();
    _contact = null;
@@ -415,15 +424,18 @@ namespace Obrorex.Tests
 
    _contact.delete();
    _contact = null;
+   bool found = false;
    try
    {
     showing = new BuyerShowing(id, showingId);
     showing.getProperty("RVBShowingId");
-    Assert.Fail("Found the buyer's showing after the contact was deleted!");
+    found = true;
    }
    catch
    { 
    }
+   if (found)
+    Assert.Fail("Found the buyer's showing after the contact was deleted!");
   }
 
 
@@ -550,15 +562,18 @@ namespace Obrorex.Tests
    
    _contact.delete();
    _contact = null;
+   bool found = false;
    try
    {
     expense = new Expense(id, expenseId, "Buyer");
     expense.getProperty("rvExpAmount");
-    Assert.Fail("Found the buyer's showing after the contact was deleted!");
+    found = true;
    }
    catch
    { 
    }
+   if (found)
+    Assert.Fail("Found the buyer's showing after the contact was deleted!");
   }
 
 
