@@ -289,6 +289,10 @@ namespace Obrorex.Tests
 				string check = look.getProperty("RVBShowingId");
 				Assert.Fail("Found the renter's showing after the contact was deleted!");
 			}
+			catch (TestException)
+			{
+				throw;
+			}
 			catch
 			{
 				// A good failure!
@@ -427,6 +431,10 @@ namespace Obrorex.Tests
 				look = new Expense( id, expenseId, "Lessee" );
 				string check = look.getProperty("rvExpAmount");
 				Assert.Fail("Found the renter's showing after the contact was deleted!");
+			}
+			catch (TestException)
+			{
+				throw;
 			}
 			catch
 			{
