@@ -36,7 +36,7 @@ namespace SelroLia.Pages
 				}
             }
 
-            if ( subId.StartsWith( "events_" ) ) {
+            if ( subId != null && subId.StartsWith( "events_" ) ) {
                  subId = subId.Substring( 7 );
 				 return showDetail( id, subId );
             }
