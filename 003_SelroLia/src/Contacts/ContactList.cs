@@ -3,6 +3,7 @@ using System.Collections;
 using System.Data;
 using System.Runtime.InteropServices;
 using System.Text;
+using System.Web;
 using Microsoft.Win32;
 using SelroLia;
 using SelroLia.Exceptions;
@@ -1772,7 +1773,8 @@ namespace SelroLia.Contacts
 
 		private string searchRestrictStr (string filter) 
 		{
-			string upper = _serv.upperLimit(filter);
+			string upper = escapeSql(_serv.upperLimit(filter));
+			filter = escapeSql(filter);
 			return " AND (([FirstName]>='" + filter + "' AND [FirstName]<='" + upper + "') OR ([LastName]>='" + filter + "' AND [LastName]<='" + upper + "') OR ([Email1Address]>='" + filter + "' AND [Email1Address]<='" + upper + "') OR ([Email2Address]>='"+ filter + "' AND [Email2Address]<='" + upper + "') OR ([Email3Address]>='" + filter + "' AND [Email3Address]<='" + upper + "'))";
 		}
 
@@ -1817,12 +1819,11 @@ namespace SelroLia.Contacts
 			Outlook.Items items,filteredItems;
 			Outlook.MAPIFolder contactsFolder = _serv.getContactsFolder();
 			items = contactsFolder.Items;
-			filteredItems = items.Restrict("[FirstName] = '' AND [LastName] = ''");
-			ContactItem = (Outlook.ContactItem)filteredItems.GetFirst();
-			while (ContactItem != null)
+			filteredItems = items.Restrict("[FirstName] = '' AND [LastName] = '' AND [CompanyName] = '' AND [Email1Address] = ''");
+			for (int i = filteredItems.Count; i >= 1; i--)
 			{
+				ContactItem = (Outlook.ContactItem)filteredItems.Item(i);
 				ContactItem.Delete();
-				ContactItem = (Outlook.ContactItem)filteredItems.GetNext();
 			}
 		}
 
@@ -1845,7 +1846,7 @@ namespace SelroLia.Contacts
 			{
 				result = o.ToString();
 			}
-			return result;
+			return HttpUtility.HtmlEncode(result);
 		}
 
 		private string truncateString(string inputStr, int maxLength) 
