@@ -197,14 +197,14 @@ namespace SelroLia.CustomFields
 							+ "<input class=customFieldsColText type=text size=20 maxlength=40 id=\"rvCustomName_");
 						_html.Append(cfEntryId);
 						_html.Append("\" value=\"");
-						_html.Append(dr["rvCustomName"]);
+						_html.Append(HttpUtility.HtmlEncode(dr["rvCustomName"].ToString()));
 						_html.Append("\"></td>");
 						_html.Append("<td class=customFieldsCol>"
 							+ "<textarea "
 							+ "class=\"expandTextAreaCol\" id=\"rvCustomValues_");
 						_html.Append(cfEntryId);
 						_html.Append("\" rows=\"1\">");
-						_html.Append(dr["rvCustomValues"]);
+						_html.Append(HttpUtility.HtmlEncode(dr["rvCustomValues"].ToString()));
 						_html.Append("</textarea>"
 							+ "</td>"
 							+ "<td class=customFieldsCol><input class=customFieldsColText type=text id=\"rvCustomOrder_");
