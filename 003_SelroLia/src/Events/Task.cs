@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Web;
 
 using SelroLia.Util;
 
@@ -59,7 +60,7 @@ namespace SelroLia.Events
                   "      onmouseout=\"javascript:this.style.backgroundColor='#e1e1e1';\">\r\n" +
                   "      <td><img src=task_icon.gif width=14 height=15 align=absmiddle>&nbsp;";
 
-         _taskStr += _subject;
+         _taskStr += HttpUtility.HtmlEncode(_subject);
          _taskStr += "</td><td>";
          _taskStr += _dueDate;
          _taskStr += "</td><td>";
