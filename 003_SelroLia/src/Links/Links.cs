@@ -119,9 +119,9 @@ namespace SelroLia.Links
 					
 					list += @"<td align=""left""><img src=web_page.gif width=15 height=16 align=absmiddle></td>";
 					
-					list += @"<td><input type=""text"" id=""RVLinkName_"+id+@""" class=""content"" size=""29"" maxlength=""50"" value="""+row["RVLinkName"]+@""" title=""Enter a name for this link""></td>";
+					list += @"<td><input type=""text"" id=""RVLinkName_"+id+@""" class=""content"" size=""29"" maxlength=""50"" value="""+HttpUtility.HtmlEncode(row["RVLinkName"].ToString())+@""" title=""Enter a name for this link""></td>";
 					
-					list += @"<td><input type=""text"" id=""RVLinkUrl_"+id+@""" class=""content"" size=""29"" maxlength=""50"" value="""+url+@""" title=""Enter a valid URL for this link""></td>";
+					list += @"<td><input type=""text"" id=""RVLinkUrl_"+id+@""" class=""content"" size=""29"" maxlength=""50"" value="""+HttpUtility.HtmlEncode(url)+@""" title=""Enter a valid URL for this link""></td>";
 					list += @"<td align=""left""><a href=""" + GeneralUtils.getVoid() + @""" onclick=""javascript:gotoEditableLink('RVLinkUrl_"+id+@"')"" title=""Click to open a new window for this URL"">Goto URL</a></td>";
 					
 					list += "</tr>\n";
