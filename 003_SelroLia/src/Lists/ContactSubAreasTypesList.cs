@@ -9,7 +9,7 @@ namespace SelroLia.Lists
         // boolean indicating that we're populating the 'new contact' form
         private bool _newItem = false;
 
-        private ArrayList _items;    // array of contact types
+        private ArrayList _items = new ArrayList();    // array of contact types
         private StringBuilder _sb;   // stringbuilder used to construct list
 
         // constructor
