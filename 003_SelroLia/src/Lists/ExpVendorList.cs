@@ -2,6 +2,7 @@ using SelroLia;
 using System;
 using System.Collections;
 using System.Data;
+using System.Web;
 
 namespace SelroLia.Lists
 {
@@ -26,7 +27,7 @@ namespace SelroLia.Lists
             {
                 if (!str.Equals(""))
                 {
-                    ret = ret + str + "||";
+                    ret = ret + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(str)) + "||";
                 }
             }
 
