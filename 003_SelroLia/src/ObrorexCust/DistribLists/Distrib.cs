@@ -33,7 +33,7 @@ namespace SelroLia.DistribLists
          else
          { 
             _upQuery = ExternalData.getInstance().updateQuery(
-		         "select * from DistributionLists where RVDLId=" + id);
+		         "select * from DistributionLists where RVDLId=" + Convert.ToInt32(id));
             if (_upQuery.ds.Tables.Count > 0 && _upQuery.ds.Tables[0].Rows.Count > 0)
             {
                _row = _upQuery.ds.Tables[0].Rows[0];
