@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Web;
 
 namespace SelroLia.Events
 {
@@ -69,7 +70,7 @@ namespace SelroLia.Events
                   "      onmouseout=\"javascript:this.style.backgroundColor='#e1e1e1';\">\r\n" +
                   "      <td><img src=calendar_icon.gif width=15 height=14 align=absmiddle>&nbsp;";
 
-         _apptStr += _subject;
+         _apptStr += HttpUtility.HtmlEncode(_subject);
          _apptStr += "</td><td>";
          _apptStr += _startDate;
          _apptStr += "</td><td>";
