@@ -47,7 +47,7 @@ namespace SelroLia.Plugins.NewContactMailParsers {
 		}
 
 		public INewContactMailParser getParser(Redemption.SafeMailItem smi) {			
-			foreach (BaseNewContactMailParser p in _parsers) {
+			foreach (INewContactMailParser p in _parsers) {
 				if (p.handlesMail(smi)) {
 					return p;
 				}
