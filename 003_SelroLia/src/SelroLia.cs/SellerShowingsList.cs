@@ -158,12 +158,10 @@ namespace SelroLia.Showings
 		
 				if(filteredAppts.Count>0)
 				{
-					Outlook.AppointmentItem tmpItem = (Outlook.AppointmentItem)filteredAppts.GetFirst();
-					
-					while (tmpItem!=null)
+					for(int i=filteredAppts.Count;i>=1;i--)
 					{
+						Outlook.AppointmentItem tmpItem = (Outlook.AppointmentItem)filteredAppts.Item(i);
 						tmpItem.Delete();
-						tmpItem = (Outlook.AppointmentItem)filteredAppts.GetNext();
 					}
 				}
 			}
