@@ -159,16 +159,17 @@ namespace SelroLia.Contacts
 			Services me = Services.getInstance();
 			Outlook.MAPIFolder apptsFolder = me.getContactsFolder();
 			Outlook.Items items = apptsFolder.Items;
-			ContactItem citem = items.GetFirst() as ContactItem;
-			while (citem != null)
+			object obj = items.GetFirst();
+			while (obj != null)
 			{
-				UserProperty typeProp = citem.UserProperties.Find("RVCONTACTTYPE", true);
+				ContactItem citem = obj as ContactItem;
+				UserProperty typeProp = citem == null ? null : citem.UserProperties.Find("RVCONTACTTYPE", true);
 				if (typeProp != null && typeProp.Value != null)
 				{
 					citem.Categories = typeProp.Value.ToString();
 					citem.Save();
 				}
-				citem = items.GetNext() as ContactItem;
+				obj = items.GetNext();
 			}
 		}
 	}
