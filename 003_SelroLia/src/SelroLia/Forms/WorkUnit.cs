@@ -21,7 +21,7 @@ namespace SelroLia.Forms
 		public void updateCompleted(int completed)
 		{
 			_completed = completed;
-			_form.updateCompleted(completed); 
+			_form.BeginInvoke(new MethodInvoker(delegate { _form.updateCompleted(completed); }));
 		}
 		public void done()
 		{
