@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Web;
 
 using SelroLia.Events;
 using Outlook = Microsoft.Office.Interop.Outlook;
@@ -106,6 +107,7 @@ namespace SelroLia.Pages
 
     private string generateHeader( string eventType, string propAddress )
     {
+      propAddress = HttpUtility.HtmlEncode(propAddress);
       string retVal = "";
       switch( eventType )
       {
