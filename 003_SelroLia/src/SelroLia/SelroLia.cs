@@ -165,7 +165,10 @@ namespace SelroLia
         vLog.generalLog("getContactsFolder was called but contact folder was NULL");
         findFolders();
         if (_contactsFolder == null)
+        {
           vLog.errorLog("Error finding contacts folder!");
+          return null;
+        }
       }
       Outlook.MAPIFolder folder = _contactsFolder.getFolder(_mapi);
       if (folder == null)
