@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Web;
 using SelroLia.Exceptions;
 using SelroLia.FieldFormatters;
 using SelroLia.Cache;
@@ -33,7 +34,7 @@ namespace SelroLia.Expenses
 		public string getExpense(string name)
 		{
 			string s = "";
-			ExternalData db = null;
+			ExternalData db = ExternalData.getInstance();
 			string query = "";
 
 			if(_exp == null)
@@ -107,8 +108,8 @@ namespace SelroLia.Expenses
 					s = s + "<td nowrap><a href=\"" + Util.GeneralUtils.getVoid() + "\" onclick=\"vbscript:getContactDetail '" + 
 						_contactId + "','expenses:edit?" + listEntry
 						 + "'\" title=\"Edit this expense\">" + exp_date.ToShortDateString() + "</a></td>";
-					s = s + "<td nowrap>" + category + "</td>";
-					s = s + "<td nowrap>" + type + "</td>";
+					s = s + "<td nowrap>" + HttpUtility.HtmlEncode(category) + "</td>";
+					s = s + "<td nowrap>" + HttpUtility.HtmlEncode(type) + "</td>";
 					s = s + "<td nowrap align=\"right\">" + amount + "</td>";
 
 					s += "</tr>";
@@ -118,10 +119,10 @@ namespace SelroLia.Expenses
 					"' AND rvExpContactType = '" + sqlSafe(_contactType) + "'";
 				
 
-				_exp = db.query(query);
-				if(_exp.Tables.Count > 0 && _exp.Tables[0].Rows.Count > 0)
+				DataSet totals = db.query(query);
+				if(totals.Tables.Count > 0 && totals.Tables[0].Rows.Count > 0)
 				{
-					DataRow r = _exp.Tables[0].Rows[0];
+					DataRow r = totals.Tables[0].Rows[0];
 					
 					total = f.formatString(r["total"].ToString());
 				}
