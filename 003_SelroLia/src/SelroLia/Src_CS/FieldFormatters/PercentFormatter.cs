@@ -61,11 +61,12 @@ namespace SelroLia.FieldFormatters
 			try
 			{
 
+				bool hadPercent = str.IndexOf("%") != -1;
 				str = str.Replace("%","");
 				str = str.Replace(",","");
 				decimal val = System.Convert.ToDecimal(str);
 				// They may have entered 7% instead of .07
-				if(val >= 1)
+				if(hadPercent || val >= 1)
 				{
 					val = val/100;
 				}
