@@ -118,19 +118,19 @@ namespace SelroLia.Menus
 
 						_menu.Append("<td class=topnav_sp nowrap><a href=" + GeneralUtils.getVoid());
 
-						if (element["autosave"] != null && ((string)element["autosave"]).Equals("on"))
+						if (!Convert.IsDBNull(element["autosave"]) && ((string)element["autosave"]).Equals("on"))
 						{
 							_menu.Append(" autosave=on");
 						}
 
-						if (element["href"] != null)
+						if (!Convert.IsDBNull(element["href"]))
 						{
 							_menu.Append(" onclick=\"");
 							_menu.Append((string)element["href"]);
 							_menu.Append("\"");
 						}
 						
-						if (element["tooltip"] != null)
+						if (!Convert.IsDBNull(element["tooltip"]))
 						{
 							_menu.Append(" title=\"");
 							_menu.Append((string)element["tooltip"]);
@@ -180,12 +180,12 @@ namespace SelroLia.Menus
 						
 						_menu.Append("<td class=topnav_bt><a href=" + GeneralUtils.getVoid());
 
-						if (element["autosave"] != null && ((string)element["autosave"]).Equals("on"))
+						if (!Convert.IsDBNull(element["autosave"]) && ((string)element["autosave"]).Equals("on"))
 						{
 							_menu.Append(" autosave=on");
 						}
 						
-						if (element["href"] != null)
+						if (!Convert.IsDBNull(element["href"]))
 						{
 							_menu.Append(" onclick=\"");
 							_menu.Append((string)element["href"]);
@@ -196,14 +196,14 @@ namespace SelroLia.Menus
 						
 						_menu.Append((string)element["label"]);
 											
-						if (element["id"] != null)
+						if (!Convert.IsDBNull(element["id"]))
 						{
 							_menu.Append(" id=\"");
 							_menu.Append((string)element["id"]);
 							_menu.Append("\"");
 						}
 						
-						if (element["tooltip"] != null)
+						if (!Convert.IsDBNull(element["tooltip"]))
 						{
 							_menu.Append(" alt=\"");
 							_menu.Append((string)element["tooltip"]);
