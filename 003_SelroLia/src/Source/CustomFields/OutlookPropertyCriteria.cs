@@ -29,11 +29,11 @@ namespace SelroLia.DistribLists.Criteria
 			// date needs to have the # characters surrounding it
 			if(_outlookParam.Equals("CreationTime"))
 			{
-				crit += " '#" + _param + "#'";
+				crit += " '#" + _param.Replace("'", "''") + "#'";
 			}
 			else
 			{
-				crit += " '" + _param + "'";
+				crit += " '" + _param.Replace("'", "''") + "'";
 			}
 			return crit;
 		}
