@@ -245,7 +245,7 @@ namespace SelroLia {
             hashtable["RVCONTACTEMAIL2"] = email2;
             hashtable["RVCONTACTEMAIL3"] = email3;
             hashtable["RVCONTACTCURRENTEMAIL"] = email1;
-            if (ci.HomeAddress == null && ci.HomeAddressPostalCode == null) {
+            if (String.IsNullOrEmpty(ci.HomeAddress) && String.IsNullOrEmpty(ci.HomeAddressPostalCode)) {
                 hashtable["RVCONTACTADDRESS"] = ci.BusinessAddressStreet;
                 hashtable["RVCONTACTCITY"] = ci.BusinessAddressCity;
                 hashtable["RVCONTACTSTATE"] = ci.BusinessAddressState;
@@ -600,6 +600,9 @@ namespace SelroLia {
             if(_inspectors != null) {
                 for (int i = 1; i <= _inspectors.Count; i ++) {
                     Outlook.Inspector inspector = _inspectors.Item(i);
+                    if (!(inspector.CurrentItem is Outlook.MailItem) && !(inspector.CurrentItem is Outlook.ContactItem)) {
+                        continue;
+                    }
                     Office.CommandBars cmdBars = inspector.CommandBars;
                     Office.CommandBar obrorexCmd = cmdBars["Obrorex"];
                     if (obrorexCmd != null) {
@@ -844,12 +847,14 @@ namespace SelroLia {
                                     System.Threading.Thread.Sleep(1500);
                                 }
                             }
-                            System.Windows.Forms.MessageBox.Show("Please restart Outlook to complete AgentOutlook's installation.");
-                            log.log(Logging.LogConstants.LogCategories.Error,
-                                Logging.LogConstants.LogPriorities.High,
-                                "Error updating pst.  Didn't find Obrorex folder");
-                            _outlook.Quit();
-                            throw (new Exception(@"Couldn't find Obrorex.pst.  Trying a restart"));
+                            if (!found) {
+                                System.Windows.Forms.MessageBox.Show("Please restart Outlook to complete AgentOutlook's installation.");
+                                log.log(Logging.LogConstants.LogCategories.Error,
+                                    Logging.LogConstants.LogPriorities.High,
+                                    "Error updating pst.  Didn't find Obrorex folder");
+                                _outlook.Quit();
+                                throw (new Exception(@"Couldn't find Obrorex.pst.  Trying a restart"));
+                            }
                         } catch (Exception e) {
                             throw new Exceptions.BaseException("Error Updating pst home pages", e);
                         }
