@@ -95,8 +95,8 @@ namespace SelroLia.Util
         /// <param name="keys"></param>
         /// <param name="val"></param>
         private void handlePhoneNumber(string[] keys, string val) {
-            string key=keys[1].ToLower();
-            string qualifier = keys[2].ToLower();
+            string key=keys.Length>1 ? keys[1].ToLower() : "";
+            string qualifier = keys.Length>2 ? keys[2].ToLower() : "";
 
             switch(key) {
                 case "work":
@@ -132,11 +132,13 @@ namespace SelroLia.Util
         /// <param name="keys"></param>
         /// <param name="val"></param>
         private void handleAddress(string[] keys, string val) {
-            string key=keys[1].ToLower();
+            string key=keys.Length>1 ? keys[1].ToLower() : "";
             string[] addrParts;
             switch(key) {
                 case "home":
                     addrParts = val.Split(';');
+                    if(addrParts.Length<5)
+                        Array.Resize(ref addrParts, 5);
                     _props[HOME_STREET] = addrParts[2];
                     _props[HOME_CITY] = addrParts[3];
                     _props[HOME_STATE] = addrParts[4];
@@ -145,6 +147,8 @@ namespace SelroLia.Util
                     break;
                 case "work":
                     addrParts = val.Split(';');
+                    if(addrParts.Length<5)
+                        Array.Resize(ref addrParts, 5);
                     _props[WORK_STREET] = addrParts[2];
                     _props[WORK_CITY] = addrParts[3];
                     _props[WORK_STATE] = addrParts[4];
