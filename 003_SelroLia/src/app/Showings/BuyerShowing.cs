@@ -435,7 +435,7 @@ namespace SelroLia.Showings
 							oCPhone = tempoC.getProperty("RVCONTACTCURRENTPHONE");
 							oCPhoneType = tempoC.getProperty("RVCONTACTPHONETYPE");
 							oCPhoneType = oCPhoneType.Replace("RVCONTACT", "");
-							oCPhoneType = oCPhoneType.Substring(0,1) + oCPhoneType.Substring(1, oCPhoneType.Length-1).ToLower();
+							if (oCPhoneType.Length > 0) oCPhoneType = oCPhoneType.Substring(0,1) + oCPhoneType.Substring(1, oCPhoneType.Length-1).ToLower();
 							if (oCPhone.Length > 0) {
 								fPhone += oCPhoneType + " Phone: " + oCPhone;
 							}
