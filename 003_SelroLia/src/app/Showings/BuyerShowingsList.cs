@@ -118,10 +118,9 @@ namespace SelroLia.Showings
 			try {
 				Outlook.Items oFitems = (Outlook.Items) oItems.Restrict(" [RVEventBuyerId] = '" + escapeFilterValue(_contactId) + "' AND [RVEventType] = 'Buyer Showing'");
 				if (oFitems.Count > 0) {
-					AppointmentItem oItem = (AppointmentItem) oFitems.GetFirst();
-					while (oItem != null) {
+					for (int i = oFitems.Count; i >= 1; i--) {
+						AppointmentItem oItem = (AppointmentItem) oFitems.Item(i);
 						oItem.Delete();
-						oItem = (AppointmentItem) oFitems.GetNext();
 					}
 				}
 			} catch (System.Exception){}
