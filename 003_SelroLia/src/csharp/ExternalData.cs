@@ -48,7 +48,7 @@ namespace SelroLia
 			} 
 			catch (Exception e) 
 			{
-				new BaseException("Error running sql: " + sql + ".\nThe original exception was: " + e);
+				throw new BaseException("Error running sql: " + sql + ".\nThe original exception was: " + e);
 			}
 		}		
 
