@@ -114,6 +114,7 @@ namespace SelroLia
 					s.gcHack();
 			
 					email = s.getSMTPAddress(saffie.Sender);
+					if (email != null) email = email.ToLower();
 					if (matchEmail(email, email1) || matchEmail(email, email2) || matchEmail(email, email3)) 
 					{									
 						if (userEmails.Contains(email)) 
@@ -137,6 +138,7 @@ namespace SelroLia
 								if (sr != null) 
 								{
 									recipientEmail = s.getSMTPAddress(sr.AddressEntry);
+									if (recipientEmail != null) recipientEmail = recipientEmail.ToLower();
 
 									if (matchEmail(recipientEmail, email1) || matchEmail(recipientEmail, email2) || matchEmail(recipientEmail, email3)) 
 									{
