@@ -176,7 +176,7 @@ namespace SelroLia
 							app = sql + "[value] ='" + ed.getSafeSqlString(nu) + "' where name='" + key + "'";		
 							ed.execute(app);
 						} 
-						if ("maxContactsShown".Equals(key) && !_options[key].Equals(atts[key]))
+						if ("maxContactsShown".Equals(key) && !Convert.ToString(_options[key]).Equals(Convert.ToString(atts[key])))
 						{
 							Services.getInstance().clearData("pagingRange");
 						}
