@@ -35,7 +35,7 @@ namespace Redemption
 			{ 0x0E04, "To" }, { 0x0E03, "CC" }, { 0x0E02, "BCC" },
 			{ 0x3A06, "FirstName" }, { 0x3A11, "LastName" }, { 0x3A16, "CompanyName" },
 			{ 0x3A08, "BusinessTelephoneNumber" }, { 0x3A09, "HomeTelephoneNumber" }, { 0x3A1C, "MobileTelephoneNumber" },
-			{ 0x3A1F, "OtherTelephoneNumber" }, { 0x3A21, "PagerNumber" }, { 0x3A42, "Birthday" }, { 0x3A43, "Hobby" },
+			{ 0x3A1F, "OtherTelephoneNumber" }, { 0x3A21, "PagerNumber" }, { 0x3A24, "BusinessFaxNumber" }, { 0x3A42, "Birthday" }, { 0x3A43, "Hobby" },
 			{ 0x3A59, "HomeAddressCity" }, { 0x3A5B, "HomeAddressPostalCode" }, { 0x3A5C, "HomeAddressState" },
 		};
 

@@ -37,7 +37,7 @@ namespace SelroLia
 				case "RVCONTACTPAGERPHONE":
 					return 0x3A21001F;
 				case "RVCONTACTFAXPHONE":
-					return 0x3A21001F;
+					return 0x3A24001F;
 				case "RVCONTACTOTHERPHONE":
 					return 0x3A1F001F;
 				case "RVCONTACTEMAIL1":
