@@ -926,7 +926,7 @@ namespace SelroLia.Contacts {
 
 					setUserProp(prop, val);
 
-					if(origVal != val) {
+					if(origVal != val && val.Length > 0) {
 						Contact c = new Contact(val.ToString());
 						c.setUserProp("RVContactSpouse", _contact.EntryID);
 						c.save();
@@ -1216,23 +1216,23 @@ namespace SelroLia.Contacts {
 						BuyerOffer offer = new BuyerOffer(contactId, offerId);
 						offer.setProperty(relType, _contact.EntryID);
 						offer.save();
-						return;
+						break;
 					case "RVSOfferListingAgentId":
 					case "RVSOfferSellingAgentId":
 						SellerOffer sOffer = new SellerOffer(contactId, offerId);
 						sOffer.setProperty(relType, _contact.EntryID);
 						sOffer.save();
-						return;
+						break;
 					case "RVSShowingAgentId":
 						SellerShowing sShowing = new SellerShowing(contactId, offerId);
 						sShowing.setProperty(relType, _contact.EntryID);
 						sShowing.save();
-						return;
+						break;
 					case "RVBShowingAgentId":
 						BuyerShowing bShowing = new BuyerShowing(contactId, offerId);
 						bShowing.setProperty(relType, _contact.EntryID);
 						bShowing.save();
-						return;
+						break;
 					default:
 						Contact c = new Contact(contactId);
 						c.setProperty(relType, _contact.EntryID);
