@@ -34,7 +34,7 @@ namespace SelroLia.Pages
 
             if ( subId != null && subId.StartsWith( "events_" ) ) {
                  subId = subId.Substring( 7 );
-				 return showDetail( id, subId );
+				 return showEvents( id, subId );
             }
 
             return showDetail(id, subId);
