@@ -828,16 +828,17 @@ namespace SelroLia {
                                         newSvcFolder.WebViewURL = @"res://" +
                                             installRoot + @"ObrorexRes.dll/obrorex.html";
 
-                                        ComObjects.release(folders);
-                                        folders = newSvcFolder.Folders;
-                                        Outlook.MAPIFolder subFolder = folders.GetFirst();
+                                        Outlook.Folders subFolders = newSvcFolder.Folders;
+                                        Outlook.MAPIFolder subFolder = subFolders.GetFirst();
+                                        if (subFolder != null)
                                         do {
                                             subFolder.WebViewOn= true;
                                             subFolder.WebViewURL = @"res://" +
                                                 installRoot + @"ObrorexRes.dll/rv_main.html";
                                             ComObjects.release(subFolder);
-                                            subFolder = folders.GetNext();
+                                            subFolder = subFolders.GetNext();
                                         } while(subFolder != null);
+                                        ComObjects.release(subFolders);
                                     }
                                     ComObjects.release(newSvcFolder);
                                 }
