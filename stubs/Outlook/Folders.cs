@@ -101,11 +101,7 @@ namespace Microsoft.Office.Interop.Outlook
 			for (int i = list.Count - 1; i >= 0; i--)
 			{
 				if (Session.LocationOf(list[i]) != folder.data)
-				{
 					list.RemoveAt(i);
-					if (i <= cursor)
-						cursor--;
-				}
 			}
 			if (live)
 			{
