@@ -136,6 +136,15 @@ namespace AgentOutlook.Tests
 			Assert.Contains("Ctsortlessee", list("renters", "agent", agent, "name", false));
 			Assert.Contains("Ctsortagent", list("agents", "type", "Agent", "name", false));
 
+			// a surname with an apostrophe is found and shown; a contact with only a company stays in the folder
+			contact("Buyer", "Owen", "O'Ctquote");
+			Assert.Contains(">O&#39;Ctquote, Owen<", list("buyers", "search", "O'Ctq", "name", false));
+			Outlook.ContactItem company = (Outlook.ContactItem)Services.getInstance().getContactsFolder().Items.Add(Outlook.OlItemType.olContactItem);
+			company.CompanyName = "Ctcompanyonly";
+			company.Save();
+			list("buyers", "all", "");
+			Assert.Equal(1, restricted("[CompanyName] = 'Ctcompanyonly'"));
+
 			Assert.Equal("Error: Can't retrieve requested sorted page.", AddIn.exec("sort", "sortType", "nobody", "col", "name", "asc", true));
 		}
 
@@ -264,11 +273,17 @@ namespace AgentOutlook.Tests
 		public void deletingAContactRemovesItAndItsRows()
 		{
 			string id = contact("Buyer", "Del", "Ctdeleted", "RVSCNOTES", "gone soon", "RVBuyerNotes", "gone too");
+			foreach(string address in new[] { "1 Ctdeleted Row", "2 Ctdeleted Row" })
+				AddIn.exec("submit", "type", "BuyerShowing", "RVCONTACTENTRYID", id, "RVBShowingId", "new",
+					"RVBShowingAddress", address, "RVBShowingStartDateTime", "12/18/2026 4:00 PM", "RVBShowingEndTime", "5:00 PM");
+			Func<int> showings = () => Services.getInstance().getCalendarFolder().Items.Restrict("[RVEventBuyerId] = '" + id + "'").Count;
+			Assert.Equal(2, showings());
 			Assert.NotNull(row("select contactId from SearchCriterias where contactId='" + id + "'"));
 			Assert.Equal(1, arrayCmd("deleteItems", "items", new[] { "buyerId_" + id, "buyerId_NOSUCHCONTACT" }, "type", "contacts"));
 			Assert.Equal(0, restricted("[LastName] = 'Ctdeleted'"));
 			Assert.Null(row("select contactId from SearchCriterias where contactId='" + id + "'"));
 			Assert.Null(row("select contactId from BuyerFinancialInfo where contactId='" + id + "'"));
+			Assert.Equal(0, showings());
 		}
 
 		[Fact]

@@ -92,6 +92,8 @@ namespace AgentOutlook.Tests
 			Assert.Contains("<option value=\"Under Contract\" selected>", detail);
 			Assert.Equal("$440,000.50", field(detail, "RVSOfferAcceptedPrice"));
 			Assert.Equal("2.5 %", field(detail, "RVSOfferCommissionPercentage"));
+			AddIn.exec("submit", "type", "SellerOffer", "RVCONTACTENTRYID", seller, "RVSOfferId", id, "RVSOfferCommissionPercentage", "0.5%");
+			Assert.Equal("0.5 %", field(page("sellerOffersPage", seller, id), "RVSOfferCommissionPercentage"));
 			Assert.Equal("12/1/2026", field(detail, "RVSOfferDate"));
 			Assert.Contains("9 Offerdahl Way", page("sellerOffersPage", seller, "list", "RVSOfferAddress"));
 		}
