@@ -1,7 +1,7 @@
 // Stand-in for the Jet OLE DB provider (not Microsoft code): System.Data.OleDb.OleDbConnection as ExternalData uses
 // it ("Provider=Microsoft.JET.OLEDB.4.0;Data Source=<InstallRoot>obrorex.mdb"), kept in a SQLite file through
 // Mono.Data.Sqlite. When the Data Source file is absent (or empty) it is made from the schema embedded in SelroLia
-// (003_SelroLia/obrorex.sql, manifest resource "SelroLia.obrorex.sql"). Compiled into SelroLia off Windows only.
+// (SelroLia/obrorex.sql, manifest resource "SelroLia.obrorex.sql"). Compiled into SelroLia off Windows only.
 using System;
 using System.Collections.Generic;
 using System.IO;
