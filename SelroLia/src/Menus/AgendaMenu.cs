@@ -6,9 +6,7 @@ namespace SelroLia.Menus
 	{
 		public override DataSet getMenuXML() 
 		{				
-			Services items = Services.getInstance();
-			
-			return items.getXMLDataSet("Menus", "agendaMenu.xml");	
+			return Services.getInstance().getXMLDataSet("Menus", "agendaMenu.xml");	
 		}		
 	}
 }

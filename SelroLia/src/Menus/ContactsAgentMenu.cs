@@ -11,9 +11,7 @@ namespace SelroLia.Menus
 
 		public override DataSet getMenuXML() 
 		{				
-			Services items = Services.getInstance();
-			
-			return items.getXMLDataSet("Menus", "contactsAgentMenu.xml");	
+			return Services.getInstance().getXMLDataSet("Menus", "contactsAgentMenu.xml");	
 		}
 	}
 }

@@ -15,9 +15,7 @@ namespace SelroLia.Menus
 
 		public override DataSet getMenuXML() 
 		{				
-			Services items = Services.getInstance();
-			
-			return items.getXMLDataSet("Menus", "contactsMainMenu.xml");	
+			return Services.getInstance().getXMLDataSet("Menus", "contactsMainMenu.xml");	
 		}
 
 		public override StringBuilder buildMenu(string selected) 

@@ -6,9 +6,7 @@ namespace SelroLia.Menus
 	{
 		public override DataSet getMenuXML() 
 		{				
-			Services items = Services.getInstance();
-			
-			return items.getXMLDataSet("Menus", "contactsOtherMenu.xml");	
+			return Services.getInstance().getXMLDataSet("Menus", "contactsOtherMenu.xml");	
 		}
 		
 		public ContactsOtherMenu() 

@@ -108,37 +108,26 @@ namespace SelroLia.Offers
 			switch( prop )
 			{
 				case "RVSOfferListingAgentList":
-					ListFactory factory2 =  ListFactory.getInstance();
-					return factory2.getList( ListConstants.ListTypes.AgentList, getProperty( "RVSOfferListingAgentId" ) );
+					return ListFactory.getInstance().getList( ListConstants.ListTypes.AgentList, getProperty( "RVSOfferListingAgentId" ) );
 				case "RVSOfferSellingAgentList":
-					ListFactory factory3 =  ListFactory.getInstance();
-					return factory3.getList( ListConstants.ListTypes.AgentList, getProperty( "RVSOfferSellingAgentId" ) );
+					return ListFactory.getInstance().getList( ListConstants.ListTypes.AgentList, getProperty( "RVSOfferSellingAgentId" ) );
 				case "RVSOfferAttorneyList":
-					ListFactory factory4 =  ListFactory.getInstance();
-					return factory4.getList( ListConstants.ListTypes.AttorneyContactList, getProperty( "RVSOfferAttorneyId" ) );
+					return ListFactory.getInstance().getList( ListConstants.ListTypes.AttorneyContactList, getProperty( "RVSOfferAttorneyId" ) );
 				case "RVSOfferStateList":
-					ListFactory factory5 =  ListFactory.getInstance();
-					return factory5.getList( ListConstants.ListTypes.StateList, getProperty( "RVSOfferState" ) );
+					return ListFactory.getInstance().getList( ListConstants.ListTypes.StateList, getProperty( "RVSOfferState" ) );
 				case "RVSOfferInitialOffer":
 				case "RVSOfferAcceptedPrice":
 				case "RVSOfferInitialEarnestMoney":
 				case "RVSOfferAdditionalEarnestMoney":
 				case "RVSOfferCommissionAmount":
-					FieldFormatterFactory ffFactory =  FieldFormatterFactory.getInstance();
-					string out1 = ffFactory.getFormatter( FieldFormatterFactory.Format.MoneyField ).formatString(	_offerRow[prop] );
-					return out1;
+					return FieldFormatterFactory.getInstance().getFormatter( FieldFormatterFactory.Format.MoneyField ).formatString(	_offerRow[prop] );
 				case "RVSOfferDate":
 				case "RVSOfferAcceptedDate":
-					FieldFormatterFactory ffFactory2 =  FieldFormatterFactory.getInstance();
-					string out2 = ffFactory2.getFormatter( FieldFormatterFactory.Format.DateField ).formatString(	_offerRow[prop] );
-					return out2;
+					return FieldFormatterFactory.getInstance().getFormatter( FieldFormatterFactory.Format.DateField ).formatString(	_offerRow[prop] );
 				case "RVSOfferCommissionPercentage":
-					FieldFormatterFactory ffFactory3 =  FieldFormatterFactory.getInstance();
-					string out3 = ffFactory3.getFormatter( FieldFormatterFactory.Format.PercentField ).formatString(	_offerRow[prop] );
-					return out3;
+					return FieldFormatterFactory.getInstance().getFormatter( FieldFormatterFactory.Format.PercentField ).formatString(	_offerRow[prop] );
 				case "RVSOfferStatusList":
-					ListFactory factory6 =  ListFactory.getInstance();
-					return factory6.getList( ListConstants.ListTypes.SellerOfferStatusList, getProperty( "RVSOfferStatus" ) );
+					return ListFactory.getInstance().getList( ListConstants.ListTypes.SellerOfferStatusList, getProperty( "RVSOfferStatus" ) );
 				case "RVSOfferInspectionDateTime":
 				case "RVSOfferInspectionReminder":
 				case "RVSOfferInspectionEndTime":
@@ -149,11 +138,9 @@ namespace SelroLia.Offers
 				case "RVSOfferInspectionNewRow":
 					return this.getNewRowValue( _inspectionAppt );
 				case "RVSOfferInspectionReminderTimeList":
-					ListFactory factory7 =  ListFactory.getInstance();
-					return factory7.getList( ListConstants.ListTypes.EventReminderTimeList, getProperty( "RVSOfferInspectionReminderTime" ) );
+					return ListFactory.getInstance().getList( ListConstants.ListTypes.EventReminderTimeList, getProperty( "RVSOfferInspectionReminderTime" ) );
 				case "RVSOfferInspectionEndTimeList":
-					ListFactory factory8 =  ListFactory.getInstance();
-					return factory8.getList( ListConstants.ListTypes.CalHoursList, getProperty( "RVSOfferInspectionEndTime" ) );
+					return ListFactory.getInstance().getList( ListConstants.ListTypes.CalHoursList, getProperty( "RVSOfferInspectionEndTime" ) );
 				case "RVSOfferClosingDateTime":
 				case "RVSOfferClosingReminder":
 				case "RVSOfferClosingEndTime":
@@ -164,11 +151,9 @@ namespace SelroLia.Offers
 				case "RVSOfferClosingNewRow":
 					return this.getNewRowValue( _closingAppt );
 				case "RVSOfferClosingReminderTimeList":
-					ListFactory factory9 =  ListFactory.getInstance();
-					return factory9.getList( ListConstants.ListTypes.EventReminderTimeList, getProperty( "RVSOfferClosingReminderTime" ) );
+					return ListFactory.getInstance().getList( ListConstants.ListTypes.EventReminderTimeList, getProperty( "RVSOfferClosingReminderTime" ) );
 				case "RVSOfferClosingEndTimeList":
-					ListFactory factory10 =  ListFactory.getInstance();
-					return factory10.getList( ListConstants.ListTypes.CalHoursList, getProperty( "RVSOfferClosingEndTime" ) );
+					return ListFactory.getInstance().getList( ListConstants.ListTypes.CalHoursList, getProperty( "RVSOfferClosingEndTime" ) );
 				case "RVSOfferWalkThroughDateTime":
 				case "RVSOfferWalkThroughReminder":
 				case "RVSOfferWalkThroughEndTime":
@@ -179,11 +164,9 @@ namespace SelroLia.Offers
 				case "RVSOfferWalkThroughNewRow":
 					return this.getNewRowValue( _walkThroughAppt );
 				case "RVSOfferWalkThroughReminderTimeList":
-					ListFactory factory11 =  ListFactory.getInstance();
-					return factory11.getList( ListConstants.ListTypes.EventReminderTimeList, getProperty( "RVSOfferWalkThroughReminderTime" ) );
+					return ListFactory.getInstance().getList( ListConstants.ListTypes.EventReminderTimeList, getProperty( "RVSOfferWalkThroughReminderTime" ) );
 				case "RVSOfferWalkThroughEndTimeList":
-					ListFactory factory12 =  ListFactory.getInstance();
-					return factory12.getList( ListConstants.ListTypes.CalHoursList, getProperty( "RVSOfferWalkThroughEndTime" ) );
+					return ListFactory.getInstance().getList( ListConstants.ListTypes.CalHoursList, getProperty( "RVSOfferWalkThroughEndTime" ) );
 				case "RVSOfferEarnestMoneyDueDate":
 				case "RVSOfferEarnestMoneyReminder":
 				case "RVSOfferEarnestMoneyReminderDateTime":
