@@ -1322,8 +1322,8 @@ namespace Obrorex
 
             string errorLog = Options.getInstance().getOption("installDir") + "error.log";
 
-            SafeMailItem smlt = new SafeMailItem();
-            smlt.Item = mail;
+            SafeMailItem safeMail = new SafeMailItem();
+            safeMail.Item = mail;
 
             //shutdown the log and copy it over
             Log log = Log.getInstance();
@@ -1333,7 +1333,7 @@ namespace Obrorex
             if (File.Exists(errorLog))
             {
                 
-                smlt.Attachments.Add(errorLog, 
+                safeMail.Attachments.Add(errorLog, 
                         (int)Outlook.OlAttachmentType.olByValue,
                         1,
                         "error.log");
@@ -1342,7 +1342,7 @@ namespace Obrorex
             string usageLog = Options.getInstance().getOption("installDir") + "usage.log";
             if (File.Exists(usageLog))
             {
-                smlt.Attachments.Add(usageLog,
+                safeMail.Attachments.Add(usageLog,
                         (int)Outlook.OlAttachmentType.olByValue,
                         2,
                         "usage.log");
@@ -1714,8 +1714,8 @@ namespace Obrorex
             //INITIALIZE INITIALIZERS!  YIKES!
             CacheFactory.getInstance().initialize();
 
-            string foundAddCotactGroups = regKey.GetValue("AddContactTypeGroup") as string;
-            if (foundAddCotactGroups != null)
+            string foundAddContactGroups = regKey.GetValue("AddContactTypeGroup") as string;
+            if (foundAddContactGroups != null)
             {
                 Outlook.MAPIFolder contactFolder;
                 Outlook.Items contacts;

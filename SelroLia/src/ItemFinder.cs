@@ -85,7 +85,7 @@ namespace SelroLia
 		{
 			Outlook.Items all = f.Items;			
 			Outlook.MailItem item;
-			SafeMailItem saffie = new SafeMailItem();
+			SafeMailItem safeMail = new SafeMailItem();
 			Hashtable ht = new Hashtable();
 			bool found = false;
 			Services s = Services.getInstance();
@@ -108,12 +108,12 @@ namespace SelroLia
 			{				
 				if (item != null) 
 				{
-					saffie.Item = item;					
+					safeMail.Item = item;					
 
 					//garbage collection hack				
 					s.gcHack();
 			
-					email = s.getSMTPAddress(saffie.Sender);
+					email = s.getSMTPAddress(safeMail.Sender);
 					if (email != null) email = email.ToLower();
 					if (matchEmail(email, email1) || matchEmail(email, email2) || matchEmail(email, email3)) 
 					{									
@@ -129,7 +129,7 @@ namespace SelroLia
 					} 
 					else 
 					{
-						srs = saffie.Recipients;
+						srs = safeMail.Recipients;
 						if (null != srs) 
 						{
 							for (int i = 0; i < srs.Count; i++) 

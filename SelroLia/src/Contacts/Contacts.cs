@@ -45,19 +45,19 @@ namespace SelroLia.Contacts
 			string bccStr = "";
 
 			// to, cc, bcc
-			foreach (SafeRecipient desti in rm.Recipients)
+			foreach (SafeRecipient recipient in rm.Recipients)
 			{
 
-				switch ((Outlook.OlMailRecipientType)desti.Type)
+				switch ((Outlook.OlMailRecipientType)recipient.Type)
 				{
 					case Outlook.OlMailRecipientType.olTo:
-						toStr += me.getSMTPAddress(desti.AddressEntry) + ";";
+						toStr += me.getSMTPAddress(recipient.AddressEntry) + ";";
 						break;
 					case Outlook.OlMailRecipientType.olCC:
-						ccStr += me.getSMTPAddress(desti.AddressEntry) + ";";
+						ccStr += me.getSMTPAddress(recipient.AddressEntry) + ";";
 						break;
 					case Outlook.OlMailRecipientType.olBCC:
-						bccStr += me.getSMTPAddress(desti.AddressEntry) + ";";
+						bccStr += me.getSMTPAddress(recipient.AddressEntry) + ";";
 						break;
 				}
 			}
@@ -157,8 +157,8 @@ namespace SelroLia.Contacts
 		public void setContactsCategory()
 		{
 			Services me = Services.getInstance();
-			Outlook.MAPIFolder apptsFolder = me.getContactsFolder();
-			Outlook.Items items = apptsFolder.Items;
+			Outlook.MAPIFolder contactsFolder = me.getContactsFolder();
+			Outlook.Items items = contactsFolder.Items;
 			object obj = items.GetFirst();
 			while (obj != null)
 			{

@@ -168,13 +168,13 @@ namespace SelroLia.CustomFields
 				sql += "AND rvCustomFieldId IN (SELECT rvCustomEntryId FROM CustomFields WHERE rvCustomArea = '" + getSqlSafe(htParams["mainArea"].ToString()) + "' AND rvCustomSubArea = '" + getSqlSafe(htParams["subArea"].ToString()) + "')";
 				DataSet ds = edata.query(sql);
 				// add to a hashtable so we can detect if it removed
-				Hashtable existsing = null;
+				Hashtable existing = null;
 				if(ds.Tables.Count > 0 && ds.Tables[0].Rows.Count > 0)
 				{
-					existsing = new Hashtable(ds.Tables[0].Rows.Count);
+					existing = new Hashtable(ds.Tables[0].Rows.Count);
 					foreach(DataRow dr in ds.Tables[0].Rows)
 					{
-						existsing[dr["rvCustomFieldId"].ToString()]=dr;
+						existing[dr["rvCustomFieldId"].ToString()]=dr;
 					}
 				}
 				// retrieve the factory
@@ -189,9 +189,9 @@ namespace SelroLia.CustomFields
 						string[] fieldAtts = de.Key.ToString().Split('_');
 						string customRef = fieldAtts[1].ToString();						
 						// see if the field already has a value
-						if(existsing!=null && existsing.Contains(customRef))
+						if(existing!=null && existing.Contains(customRef))
 						{
-							DataRow drSel = (DataRow)existsing[customRef];
+							DataRow drSel = (DataRow)existing[customRef];
 							// retrieve the customfield obejct
 							ICustomField cField = factory.getCustomField(drSel["rvCustomType"].ToString());
 							sql = "update CustomFieldsValues set rvCustomFieldValue='" + edata.getSafeSqlString(cField.getDbValue(de.Value.ToString())) + "' where rvCustomEntryId=" + drSel["rvCustomEntryId"] + "";

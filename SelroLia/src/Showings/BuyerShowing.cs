@@ -356,7 +356,7 @@ namespace SelroLia.Showings
 			System.String oCPhoneType;
 			System.String fPhone;
 			System.String fName;
-			SelroLia.Contacts.Contact tempoC;
+			SelroLia.Contacts.Contact agentContact;
 			switch (prop)
 			{
 				case "RVCONTACTENTRYID" :
@@ -424,16 +424,16 @@ namespace SelroLia.Showings
 					if (currBody == null) currBody = "";
 					setUserProperty(prop, Convert.ToBoolean(val));
 
-					tempoC = null;
+					agentContact = null;
 					if (Convert.ToBoolean(val)) {
 						try {
-							tempoC = new Contact(getProperty("RVBShowingAgentId"));
+							agentContact = new Contact(getProperty("RVBShowingAgentId"));
 						} catch {}
-						if (tempoC != null) { //add to the body, or replace the existing agent lines
+						if (agentContact != null) { //add to the body, or replace the existing agent lines
 							fPhone = "";
-							fName = "Seller's Agent: "+tempoC.getProperty("RVContactName");
-							oCPhone = tempoC.getProperty("RVCONTACTCURRENTPHONE");
-							oCPhoneType = tempoC.getProperty("RVCONTACTPHONETYPE");
+							fName = "Seller's Agent: "+agentContact.getProperty("RVContactName");
+							oCPhone = agentContact.getProperty("RVCONTACTCURRENTPHONE");
+							oCPhoneType = agentContact.getProperty("RVCONTACTPHONETYPE");
 							oCPhoneType = oCPhoneType.Replace("RVCONTACT", "");
 							if (oCPhoneType.Length > 0) oCPhoneType = oCPhoneType.Substring(0,1) + oCPhoneType.Substring(1, oCPhoneType.Length-1).ToLower();
 							if (oCPhone.Length > 0) {
@@ -456,7 +456,7 @@ namespace SelroLia.Showings
 							}
 						}
 					}
-					if (tempoC == null) {
+					if (agentContact == null) {
 						currBody = _agentNameRegEx.Replace(currBody, "");
 						currBody = _agentPhoneRegEx.Replace(currBody, "");
 						_sItem.Body = currBody;

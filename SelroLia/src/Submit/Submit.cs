@@ -243,9 +243,9 @@ namespace SelroLia.Submit
 		/// <param name="subKey"></param>
 		private void setLastUpdatesKeys(object key, object subKey)
 		{
-			Services sIntance = Services.getInstance();
-			sIntance.setData("lastUpdatedKey", key);
-			sIntance.setData("lastUpdatedSubKey", subKey);
+			Services services = Services.getInstance();
+			services.setData("lastUpdatedKey", key);
+			services.setData("lastUpdatedSubKey", subKey);
 		}
 
 		private void submitLeaseOffer(Hashtable args)

@@ -79,9 +79,9 @@ namespace SelroLia.Test
 			}
 		}
 
-		private void addFixtures( Assembly ass, ArrayList fixtures )
+		private void addFixtures( Assembly assembly, ArrayList fixtures )
 		{
-			Type[] types = ass.GetExportedTypes();
+			Type[] types = assembly.GetExportedTypes();
 
 			foreach( Type t in types )
 			{
