@@ -9,7 +9,7 @@ using Outlook = Microsoft.Office.Interop.Outlook;
 
 namespace AgentOutlook.Tests
 {
-	/// <summary>Contacts end to end, as the folder home page drives them (issues 9, 3, 4).</summary>
+	/// <summary>Contacts end to end, as the folder home page drives them.</summary>
 	public class ContactsTests
 	{
 		/// <summary>A new contact as the page makes one: the new-contact page, then its form submitted. Returns its EntryID.</summary>

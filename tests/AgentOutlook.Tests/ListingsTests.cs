@@ -4,7 +4,7 @@ using Xunit;
 
 namespace AgentOutlook.Tests
 {
-	/// <summary>Listings, offers, showings, expenses and events, as the folder home page drives them (issue 10).</summary>
+	/// <summary>Listings, offers, showings, expenses and events, as the folder home page drives them.</summary>
 	public class ListingsTests
 	{
 		static string contact(string type, string first, string last)

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace AgentOutlook.Tests
 {
-	/// <summary>Tools, options, links, distribution lists, custom fields, help and log, as the folder home page drives them (issue 11).</summary>
+	/// <summary>Tools, options, links, distribution lists, custom fields, help and log, as the folder home page drives them.</summary>
 	public class ToolsTests
 	{
 		static string page(string sortType, string id, string subId, string sortCol = "")
