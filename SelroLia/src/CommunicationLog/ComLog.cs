@@ -39,19 +39,19 @@ namespace SelroLia.CommunicationLog {
             ExternalData ed = ExternalData.getInstance();
             String sql = "SELECT [EntryId],[Subject],[To],[From],[ItemDate],[UserSent],[Attachments] FROM contactemails WHERE ";
             // primary
-            String email1 = (String) c.getProperty("RVCONTACTEMAIL1");
-            String email2 = (String) c.getProperty("RVCONTACTEMAIL2");
-            String email3 = (String) c.getProperty("RVCONTACTEMAIL3");
+            String email1 = c.getProperty("RVCONTACTEMAIL1");
+            String email2 = c.getProperty("RVCONTACTEMAIL2");
+            String email3 = c.getProperty("RVCONTACTEMAIL3");
             // spouse
             String spouseEmail1;
             String spouseEmail2;
             String spouseEmail3;
-            String sid = (String)c.getProperty("RVContactSpouse");
+            String sid = c.getProperty("RVContactSpouse");
             if (sid != null && sid.Length > 0) {
                 Contact s = new Contact(sid);
-                spouseEmail1 = (String)s.getProperty("RVCONTACTEMAIL1");
-                spouseEmail2 = (String)s.getProperty("RVCONTACTEMAIL2");
-                spouseEmail3 = (String)s.getProperty("RVCONTACTEMAIL3");
+                spouseEmail1 = s.getProperty("RVCONTACTEMAIL1");
+                spouseEmail2 = s.getProperty("RVCONTACTEMAIL2");
+                spouseEmail3 = s.getProperty("RVCONTACTEMAIL3");
             } else {
                 spouseEmail1 = null;
                 spouseEmail2 = null;

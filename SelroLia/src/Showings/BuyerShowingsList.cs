@@ -56,10 +56,10 @@ namespace SelroLia.Showings
 
 			Services oSvc = Services.getInstance();
 			Outlook.MAPIFolder oFolder = oSvc.getCalendarFolder();
-			Outlook.Items oItems = (Outlook.Items) oFolder.Items;
+			Outlook.Items oItems = oFolder.Items;
 			
 			try {
-				Outlook.Items oFitems = (Outlook.Items) oItems.Restrict(" [RVEventBuyerId] = '" + escapeFilterValue(_contactId) + "' AND [RVEventType] = 'Buyer Showing'");
+				Outlook.Items oFitems = oItems.Restrict(" [RVEventBuyerId] = '" + escapeFilterValue(_contactId) + "' AND [RVEventType] = 'Buyer Showing'");
 				
 				if (_sortCol != null  && _sortCol.Equals("RVBShowingAddress")) {
 					oFitems.Sort("[Subject]", _asc);
@@ -113,10 +113,10 @@ namespace SelroLia.Showings
 		{
 			Services oSvc = Services.getInstance();
 			Outlook.MAPIFolder oFolder = oSvc.getCalendarFolder();
-			Outlook.Items oItems = (Outlook.Items) oFolder.Items;
+			Outlook.Items oItems = oFolder.Items;
 			
 			try {
-				Outlook.Items oFitems = (Outlook.Items) oItems.Restrict(" [RVEventBuyerId] = '" + escapeFilterValue(_contactId) + "' AND [RVEventType] = 'Buyer Showing'");
+				Outlook.Items oFitems = oItems.Restrict(" [RVEventBuyerId] = '" + escapeFilterValue(_contactId) + "' AND [RVEventType] = 'Buyer Showing'");
 				if (oFitems.Count > 0) {
 					for (int i = oFitems.Count; i >= 1; i--) {
 						AppointmentItem oItem = (AppointmentItem) oFitems.Item(i);
@@ -135,8 +135,8 @@ namespace SelroLia.Showings
 			Outlook.MAPIFolder oFolder = oSvc.getCalendarFolder();
 			
 			try {
-				Outlook.Items oItems = (Outlook.Items) oFolder.Items;
-				Outlook.Items oFitems = (Outlook.Items) oItems.Restrict(" [RVEventBuyerId] = '" + escapeFilterValue(_contactId) + "' AND [RVEventType] = 'Buyer Showing' AND [saveAppointment] = false");
+				Outlook.Items oItems = oFolder.Items;
+				Outlook.Items oFitems = oItems.Restrict(" [RVEventBuyerId] = '" + escapeFilterValue(_contactId) + "' AND [RVEventType] = 'Buyer Showing' AND [saveAppointment] = false");
 				//Items index starts from 1; go backwards since deleting shifts the items
 				for (int i = oFitems.Count; i >= 1; i--){
 					AppointmentItem oItem = (AppointmentItem) oFitems.Item(i);

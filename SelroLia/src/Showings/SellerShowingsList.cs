@@ -99,8 +99,8 @@ namespace SelroLia.Showings
 						int[] arrCol = new int[4];
 						arrCol[0] = 268370178;//Entry ID
 						arrCol[1] = 3604510;
-						arrCol[2] = showingItem.GetIDsFromNames(CUSTOM_PROP_GUID,Convert.ToInt32(33293)) | 64;// Start
-						arrCol[3] = showingItem.GetIDsFromNames(CUSTOM_PROP_GUID,Convert.ToInt32(33294)) | 64;// End
+						arrCol[2] = showingItem.GetIDsFromNames(CUSTOM_PROP_GUID,33293) | 64;// Start
+						arrCol[3] = showingItem.GetIDsFromNames(CUSTOM_PROP_GUID,33294) | 64;// End
 
 						mapiTable.Columns = arrCol;
 
