@@ -14,7 +14,7 @@ namespace SelroLia.Events
 
       ArrayList _appointments;
       string _contactId, _buyerType, CdoPropSetID4 = "{00062008-0000-0000-C000-000000000046}",
-         CUSTOM_PROP_GUID = "{00062002-0000-0000-C000-000000000046}", 
+         APPOINTMENT_PROP_GUID = "{00062002-0000-0000-C000-000000000046}", 
          CUSTOM_PROP_GUID2 = "{00020329-0000-0000-C000-000000000046}";
       Log _log;
 
@@ -98,9 +98,9 @@ namespace SelroLia.Events
                int[] atts = new int[8]{
                                       268370178,	//EntryID
                                       0x0037001E, //Subject
-                                      sai.GetIDsFromNames(CUSTOM_PROP_GUID, 33293)
+                                      sai.GetIDsFromNames(APPOINTMENT_PROP_GUID, 33293)
                                             | (int)Redemption.MAPITYPE.PT_SYSTIME,	//StartDate
-                                      sai.GetIDsFromNames(CUSTOM_PROP_GUID, 33294)
+                                      sai.GetIDsFromNames(APPOINTMENT_PROP_GUID, 33294)
                                               | (int)Redemption.MAPITYPE.PT_SYSTIME,	//EndDate
                                       sai.GetIDsFromNames(CdoPropSetID4, 34144)
                                               | (int)Redemption.MAPITYPE.PT_SYSTIME,	//ReminderTime
@@ -119,7 +119,7 @@ namespace SelroLia.Events
                                      | (int)Redemption.MAPITYPE.PT_STRING8,
                                    sai.GetIDsFromNames(CUSTOM_PROP_GUID2, "RVEventGroup")
                                       | (int)Redemption.MAPITYPE.PT_STRING8,
-                                   sai.GetIDsFromNames(CUSTOM_PROP_GUID, 33294) 
+                                   sai.GetIDsFromNames(APPOINTMENT_PROP_GUID, 33294) 
                                       | (int)Redemption.MAPITYPE.PT_SYSTIME
                                 };
 

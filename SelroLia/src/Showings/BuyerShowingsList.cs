@@ -20,7 +20,7 @@ namespace SelroLia.Showings
 		private System.String _contactId;
 		private System.String _sortCol;
 		private bool _asc;
-		private System.String CUSTOM_PROP_GUID = "{00062002-0000-0000-C000-000000000046}";
+		private System.String APPOINTMENT_PROP_GUID = "{00062002-0000-0000-C000-000000000046}";
 
 		/// <summary>
 		/// Constructor
@@ -78,8 +78,8 @@ namespace SelroLia.Showings
 					oMt.Item = oFitems;
 					oMt.Columns = new int[]{0x0FFF0102,  //entry id needed for Mapi Messages
 											 0x0037001E,  //subject
-											 oTemp.GetIDsFromNames(CUSTOM_PROP_GUID, 0x820D) | 0x40,  //start
-											 oTemp.GetIDsFromNames(CUSTOM_PROP_GUID, 0x820E) | 0x40}; //end
+											 oTemp.GetIDsFromNames(APPOINTMENT_PROP_GUID, 0x820D) | 0x40,  //start
+											 oTemp.GetIDsFromNames(APPOINTMENT_PROP_GUID, 0x820E) | 0x40}; //end
 					oMt.GoToFirst();
 					for (int i = 0; i < oMt.RowCount; i++) {
 						Array vRow = (Array) oMt.GetRow();

@@ -21,7 +21,7 @@ namespace SelroLia.Showings
 		
 		//http://support.microsoft.com/support/kb/articles/q316/7/92.asp#kbresolution
 		
-		private string CUSTOM_PROP_GUID = "{00062002-0000-0000-C000-000000000046}";
+		private string APPOINTMENT_PROP_GUID = "{00062002-0000-0000-C000-000000000046}";
 		
 		
 		public SellerShowingsList(string contactId,string sortCol,bool asc)
@@ -99,8 +99,8 @@ namespace SelroLia.Showings
 						int[] arrCol = new int[4];
 						arrCol[0] = 268370178;//Entry ID
 						arrCol[1] = 3604510;
-						arrCol[2] = showingItem.GetIDsFromNames(CUSTOM_PROP_GUID,33293) | 64;// Start
-						arrCol[3] = showingItem.GetIDsFromNames(CUSTOM_PROP_GUID,33294) | 64;// End
+						arrCol[2] = showingItem.GetIDsFromNames(APPOINTMENT_PROP_GUID,33293) | 64;// Start
+						arrCol[3] = showingItem.GetIDsFromNames(APPOINTMENT_PROP_GUID,33294) | 64;// End
 
 						mapiTable.Columns = arrCol;
 
