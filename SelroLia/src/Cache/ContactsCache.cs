@@ -1,5 +1,6 @@
 using System;
-using System.Collections.Generic; using SelroLia.Contacts;
+using System.Collections.Generic;
+using SelroLia.Contacts;
 
 namespace SelroLia.Cache {
 	public class ContactsCache : ICache {
