@@ -11,13 +11,13 @@ namespace SelroLia.Lists
 		{
 			string list = "";
 
-			string[] topstrs = selectedValue.Split(new char[]{'|'});
+			string[] selectedValues = selectedValue.Split(new char[]{'|'});
 
 			ArrayList selected = new ArrayList();
 
-			for(int i=0;i<topstrs.Length;i++)
+			for(int i=0;i<selectedValues.Length;i++)
 			{
-				selected.Add(topstrs[i]);
+				selected.Add(selectedValues[i]);
 			}
 			
 		

@@ -54,21 +54,21 @@ namespace SelroLia.DistribLists.Criteria
 					col = "RVSellerStatus";
 					break;
 			}
-			string premax = "";
+			string statusFilter = "";
 			// don't bother building the query if we can't hook it up to a prospect type
 			if(col.Length>0)
 			{
-				premax = "(";
+				statusFilter = "(";
 				foreach(string s in _statuses)
 				{
-					premax += "[" + col + "] = '" + s + "' OR ";
+					statusFilter += "[" + col + "] = '" + s + "' OR ";
 				}
 				// remove trailing OR
-				premax = premax.Substring(0,premax.Length-3);
+				statusFilter = statusFilter.Substring(0,statusFilter.Length-3);
 				// close paren
-				premax += ")";
+				statusFilter += ")";
 			}
-			return premax;
+			return statusFilter;
 		}
 
 		public override bool useCriteria()
