@@ -25,8 +25,8 @@ namespace SelroLia.Forms
 		}
 		public void done()
 		{
-			// the worker thread calls this: hide the dialog on its own thread (ends ShowDialog)
-			_form.BeginInvoke(new MethodInvoker(_form.Hide));
+			// the worker thread calls this: hide the dialog on its own thread (ends ShowDialog) and wait till it is hidden
+			_form.Invoke(new MethodInvoker(_form.Hide));
 		}
 		public void cancel()
 		{
