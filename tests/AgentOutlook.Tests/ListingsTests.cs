@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Text.RegularExpressions;
 using System.Web;
 using Xunit;
@@ -7,12 +8,12 @@ namespace AgentOutlook.Tests
 	/// <summary>Listings, offers, showings, expenses and events, as the folder home page drives them.</summary>
 	public class ListingsTests
 	{
-		static string contact(string type, string first, string last)
+		static string contact(string type, string first, string last, params object[] fields)
 		{
 			AddIn.exec("getSortedDiv", "sortType", "contactDetailNew", "id", type, "subId", "", "sortCol", "", "asc", true);
 			SelroLia.Contacts.Contact c = (SelroLia.Contacts.Contact)SelroLia.Services.getInstance().getData("newContact");
-			AddIn.exec("submit", "type", "Contact", "RVCONTACTENTRYID", "new", "RVCONTACTFIRSTNAME", first,
-				"RVCONTACTLASTNAME", last, "RVCONTACTTYPE", type);
+			AddIn.exec("submit", new object[] { "type", "Contact", "RVCONTACTENTRYID", "new", "RVCONTACTFIRSTNAME", first,
+				"RVCONTACTLASTNAME", last, "RVCONTACTTYPE", type }.Concat(fields).ToArray());
 			return c.getProperty("RVCONTACTENTRYID");
 		}
 
@@ -152,6 +153,23 @@ namespace AgentOutlook.Tests
 			string list = page("buyerShowingsPage", buyer, "list", "RVBShowingStartDateTime");
 			Assert.Contains("Showing 6 Showalter St for Sid Showalter</a></td><td nowrap>12/18/2026</td><td nowrap>4:00 PM</td><td nowrap>5:00 PM", list);
 			Assert.Contains("Showing 7 Showalter St for Sid Showalter", page("sellerShowingsPage", seller, "list", "RVSShowingStartDateTime"));
+
+			// the agent's name and phone go into the notes and out again; the user's own phone line stays
+			string agent = contact("Agent", "Ada", "Showalter", "RVCONTACTPHONETYPE", "RVCONTACTWORK", "RVCONTACTWORKPHONE", "555-0199");
+			foreach(string[] s in new[] { new[] { "Buyer", buyer, "B", "12/18/2026 4:00 PM" }, new[] { "Seller", seller, "S", "12/19/2026 10:00 AM" } })
+			{
+				string showingsPage = s[0].ToLower() + "ShowingsPage", rv = "RV" + s[2] + "Showing";
+				string id = Regex.Match(page(showingsPage, s[1], "list", rv + "StartDateTime"), "Showings_(\\w+)").Groups[1].Value;
+				string notes = "Ring first\r\nOwner Home Phone: 555-0123";
+				foreach(bool info in new[] { true, false })
+				{
+					AddIn.exec("submit", "type", s[0] + "Showing", "RVCONTACTENTRYID", s[1], rv + "Id", id, rv + "StartDateTime", s[3],
+						rv + "AgentId", agent, rv + "AgentInfo", info.ToString(), rv + "Notes", notes);
+					notes = HttpUtility.HtmlDecode(Regex.Match(page(showingsPage, s[1], id), "<textarea id=" + rv + "Notes>([^<]*)<").Groups[1].Value);
+					Assert.Contains("Owner Home Phone: 555-0123", notes);
+					Assert.Equal(info, notes.Contains("Work Phone: 555-0199"));
+				}
+			}
 
 			Assert.Equal(1, delete("buyerShowings", Regex.Match(list, "buyerShowings_\\w+").Value));
 			Assert.Contains("No Showings", page("buyerShowingsPage", buyer, "list", "RVBShowingStartDateTime"));

@@ -50,7 +50,7 @@ namespace SelroLia.Showings
 			_log = SelroLia.Logging.Log.getInstance();
 			_addressRegEx = new Regex("Showing (.*) for (.*)");
 			_agentNameRegEx = new Regex("Seller's Agent:(.*)", RegexOptions.Multiline);
-			_agentPhoneRegEx = new Regex("(.*) Phone:(.*)", RegexOptions.Multiline);
+			_agentPhoneRegEx = new Regex("(?<=Seller's Agent:.*\n)(.*) Phone:(.*)", RegexOptions.Multiline); //only the phone line under the agent line
 			_newItemFlag = "edit";
 
 			if (_showingId.Equals("new"))
@@ -457,8 +457,8 @@ namespace SelroLia.Showings
 						}
 					}
 					if (agentContact == null) {
-						currBody = _agentNameRegEx.Replace(currBody, "");
 						currBody = _agentPhoneRegEx.Replace(currBody, "");
+						currBody = _agentNameRegEx.Replace(currBody, "");
 						_sItem.Body = currBody;
 						
 					}

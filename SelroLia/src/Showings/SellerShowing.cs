@@ -43,7 +43,7 @@ namespace SelroLia.Showings
 
 			_addressRegEx = new Regex("Showing (.*) for (.*)");
 			_agentNameRegEx = new Regex("Buyer's Agent:(.*)", RegexOptions.IgnoreCase);
-			_agentPhoneRegEx = new Regex("(.*) Phone:(.*)", RegexOptions.IgnoreCase);
+			_agentPhoneRegEx = new Regex("(?<=Buyer's Agent:.*\n)(.*) Phone:(.*)", RegexOptions.IgnoreCase); //only the phone line under the agent line
 		
 			if(_showingId.Equals("new"))
 			{
@@ -528,8 +528,8 @@ namespace SelroLia.Showings
 					
 					if(agentCont==null)
 					{
-						preBody=_agentNameRegEx.Replace(preBody,"");
 						preBody=_agentPhoneRegEx.Replace(preBody,"");
+						preBody=_agentNameRegEx.Replace(preBody,"");
 						_sItem.Body = preBody;
 						
 					}
